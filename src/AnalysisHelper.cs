@@ -1684,7 +1684,7 @@ namespace ELTEMEX
                 // DBE commitment is nonzero. An unset commitment of -1 also counts as nonzero.
                 if (contract.ProposalStatus == ProposalStatus.AWARD && contract.DbeCommitment != 0 && Contract.FederalFundTypes.Contains(contract.FundType))
                 {
-                    if (contract.VendorId == "" && contract.Status != Status.NONE)
+                    if (contract.VendorId == "" && contract.Status != ContractStatus.Proposal)
                     {
                         missingFields.Add("vendor_id");
                     }

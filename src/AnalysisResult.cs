@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Documents;
 using System.Numerics;
 
 
@@ -16,7 +14,6 @@ using ELTEMEX.Code.Data;
 using MongoDB.Bson;
 using MongoDB.Bson.IO;
 using MongoDB.Driver;
-using MongoDB.Driver.Builders;
 
 using CsvHelper;
 

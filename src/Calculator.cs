@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using System.Windows.Controls;
 using System.Numerics;
 
 
@@ -16,8 +15,6 @@ using ELTEMEX.Code.Data;
 using MongoDB.Bson;
 using MongoDB.Bson.IO;
 using MongoDB.Driver;
-using MongoDB.Driver.Builders;
-using ELTEMEX.Pages;
 
 namespace ELTEMEX
 {

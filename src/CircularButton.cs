@@ -1,5 +1,4 @@
 using System.Windows;
-using System.Windows.Controls;
 using System.Windows.Media;
 using System.Numerics;
 
@@ -14,7 +13,6 @@ using ELTEMEX.Code.Data;
 using MongoDB.Bson;
 using MongoDB.Bson.IO;
 using MongoDB.Driver;
-using MongoDB.Driver.Builders;
 
 using CsvHelper;
 

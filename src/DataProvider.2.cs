@@ -10,7 +10,7 @@ namespace ELTEMEX
     /// contract has the id, 1 when one does) or -1 on any exception; reads return an empty list or
     /// DateTime.MinValue when no contract matches or the read fails.
     /// </summary>
-    public class DataProvider
+    public partial class DataProvider
     {
         public static int UpdateWinningBidOfContract(IMongoDatabase database, ELTEMEX.Code.Data.Contract data)
         {

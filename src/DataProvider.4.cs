@@ -1,6 +1,5 @@
 using ELTEMEX.Code.Data;
 using ELTEMEX.Code.Extension;
-using ELTEMEX.Code.ODBC;
 using MongoDB.Bson;
 using MongoDB.Driver;
 using System;

@@ -1,9 +1,6 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using ELTEMEX.Code.Forms.Company;
-using ELTEMEX.Code.Database;
-using ELTEMEX.Code.Forms.Contract;
 using ELTEMEX.Code.Data;
 using Contract = ELTEMEX.Code.Data.Contract;
 using MongoDB.Driver;

@@ -1,4 +1,3 @@
-using ELTEMEX.Code.Common;
 using ELTEMEX.Code.Data;
 using LiveCharts;
 using LiveCharts.Wpf;
