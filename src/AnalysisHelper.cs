@@ -1418,9 +1418,9 @@ namespace ELTEMEX
             double totalDailyPercentage = distribution.Sum(d => d.Value.Sum());
             int firstDay = distribution.Min(d => d.Key);
             int lastDay = distribution.Max(d => d.Key);
-            // Buckets are fixed 30-day months. Example: lastDay 95 gives Ceiling(95 / 30.0) = 4
-            // months.
-            int lastMonth = (int)Math.Ceiling(lastDay / 30.0);
+            // Buckets are fixed 30-day months, month i holding days 30 * (i - 1) to 30 * i - 1.
+            // Example: lastDay 95 gives 95 / 30 + 1 = 4 months, and lastDay 60 gives 3.
+            int lastMonth = lastDay / 30 + 1;
             double dailyExpenditurePercentage = 0, totalPercentage = 0;
             Console.WriteLine("firstDay: " + firstDay + ", lastDay: " + lastDay + ", lastMonth: " + lastMonth);
             Console.WriteLine("contractsCount: " + contractsCount + ", greatestSize: " + greatestSize + ", totalSize: " + totalSize + ", totalDailyPercentage: " + totalDailyPercentage);

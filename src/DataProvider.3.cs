@@ -1,6 +1,7 @@
 using ELTEMEX.Code.Data;
 using MongoDB.Bson;
 using MongoDB.Driver;
+using MongoDB.Driver.Linq;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,14 +24,14 @@ namespace ELTEMEX
                 payments.ForEach(p => totalPayments += p.MoneyAmount);
 
                 IMongoCollection<Contract> collection = database.GetCollection<Contract>(Contract.CollectionName);
-                // The filter's Any() on Subcontracts is what makes the [-1] positional operator
+                // The filter's Any() on Subcontracts is what makes the $ (FirstMatchingElement)
                 // resolve to the first subcontract whose VendorId matches; without it the update
                 // cannot target an array element. If several subcontracts share the vendor id,
                 // only the first is updated.
                 var result = collection.UpdateOne(
                     filter: c => c.ContractId == contractId && c.Subcontracts.Any(s => s.VendorId == subcontractVendorId),
-                    update: Builders<Contract>.Update.PushEach(c => c.Subcontracts[-1].SubcontractPayment, payments)
-                                                     .Inc(c => c.Subcontracts[-1].TotalPaid, totalPayments)
+                    update: Builders<Contract>.Update.PushEach(c => c.Subcontracts.FirstMatchingElement().SubcontractPayment, payments)
+                                                     .Inc(c => c.Subcontracts.FirstMatchingElement().TotalPaid, totalPayments)
                                                      .Inc(c => c.TotalSubcontractPayments, totalPayments)
                                                      .Set(c => c.Status, ContractStatus.In_Progress));
 

@@ -383,12 +383,11 @@ namespace ELTEMEX
             try
             {
                 var collection = database.GetCollection<Contract>(Contract.CollectionName);
-                // On an empty match the count stage yields no document, so First throws and the
-                // catch returns -1 instead of 0.
+                // On an empty match the count stage yields no document, which is a count of 0.
                 return collection.Aggregate().Match(new BsonDocument(Contract.ActiveContractsFilter))
                                              .Project(x => new { x.ContractId })
                                              .Count()
-                                             .First().Count;
+                                             .FirstOrDefault()?.Count ?? 0;
                 
             }
             catch (Exception e)
