@@ -42,10 +42,12 @@ namespace ELTEMEX
             table.Columns.Add("ContractId");
             table.Columns.Add("Field");
             table.Columns.Add("Value");
-            bindingSourceData.DataSource = table;
+            // Bound on the grid itself: Mono's grid maps its columns only when its own DataSource
+            // is set, not when the BindingSource behind it gets the table after the handle exists.
+            dataGridViewResult.DataSource = table;
 
             // Adding rows after binding is fine because the DataTable raises change events the
-            // binding source follows.
+            // grid follows.
             foreach (int contractId in _missingFields.Keys)
             {
                 foreach (string field in _missingFields[contractId])
@@ -151,9 +153,7 @@ namespace ELTEMEX
                 }
                 else if (dataGridViewResult[1, e.RowIndex].Value.ToString() == "bid_days")
                 {
-                    // Parsed as a double, so fractional day counts pass even though the message
-                    // asks for an integer.
-                    if (!double.TryParse(value, out double doubleValue) || doubleValue < 0)
+                    if (!int.TryParse(value, out int intValue) || intValue < 0)
                     {
                         MessageBox.Show("Bid Days should be an integer number greater than zero.", "Invalid Value", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         dataGridViewResult[e.ColumnIndex, e.RowIndex].Value = "";
