@@ -45,7 +45,7 @@ namespace DbeTracking.Tests
                 {
                     if (f.GetType().Name == "MessageBoxForm" && f.Visible)
                     {
-                        _boxes.Add(f.Text + ": " + f.GetType().GetField("msgbox_text", Any).GetValue(f));
+                        _boxes.Add(f.Text + ": " + ImportTests.Field<string>(f, "msgbox_text"));
                         f.DialogResult = _answer;
                     }
                     else if (f.Modal && f.Visible && !_dialogs.Contains(f))
@@ -66,7 +66,6 @@ namespace DbeTracking.Tests
             _timer.Start();
         }
 
-        static T Get<T>(object o, string name) => (T)o.GetType().GetField(name, Any).GetValue(o);
         static object Call(object o, string name, params object[] args) => o.GetType().GetMethod(name, Any).Invoke(o, args);
 
         static void Pump(Func<bool> done)
@@ -78,7 +77,7 @@ namespace DbeTracking.Tests
 
         static void Idle(MainForm form)
         {
-            var loader = Get<Loader>(form, "_loader");
+            var loader = ImportTests.Field<Loader>(form, "_loader");
             Application.DoEvents();
             Pump(() => !loader.IsBusy);
         }
@@ -101,22 +100,22 @@ namespace DbeTracking.Tests
             return form;
         }
 
-        static string Items(MainForm form, string list) => string.Join(",", Get<ListControl>(form, list) is ComboBox c ? c.Items.Cast<object>() : Get<ListBox>(form, list).Items.Cast<object>());
+        static string Items(MainForm form, string list) => string.Join(",", ImportTests.Field<ListControl>(form, list) is ComboBox c ? c.Items.Cast<object>() : ImportTests.Field<ListBox>(form, list).Items.Cast<object>());
 
         static string Lists(MainForm form) => Items(form, "listBoxContracts") + " / " + Items(form, "listBoxContractors") + " / " + Items(form, "listBoxSubcontractors");
 
         /// <summary>The summary grid as key → value (first row of a key).</summary>
         static Dictionary<string, string> Summary(MainForm form)
         {
-            var result = new Dictionary<string, string> { ["title"] = Get<GroupBox>(form, "groupBoxSummary").Text };
-            foreach (DataGridViewRow row in Get<DataGridView>(form, "dataGridViewSummary").Rows)
+            var result = new Dictionary<string, string> { ["title"] = ImportTests.Field<GroupBox>(form, "groupBoxSummary").Text };
+            foreach (DataGridViewRow row in ImportTests.Field<DataGridView>(form, "dataGridViewSummary").Rows)
                 if (!result.ContainsKey(row.Cells[0].Value.ToString())) result.Add(row.Cells[0].Value.ToString(), row.Cells[1].Value.ToString());
             return result;
         }
 
         static void Select(MainForm form, string list, object item)
         {
-            var control = Get<ListControl>(form, list);
+            var control = ImportTests.Field<ListControl>(form, list);
             control.SelectedIndex = control is ComboBox c ? c.Items.IndexOf(item) : ((ListBox)control).Items.IndexOf(item);
             Idle(form);
         }
@@ -262,14 +261,14 @@ namespace DbeTracking.Tests
 
             using (var form = OpenMainForm())
             {
-                var warning = Get<Control>(form, "circularButtonWarning");
+                var warning = ImportTests.Field<Control>(form, "circularButtonWarning");
                 Assert.True(warning.Visible);
                 Assert.Equal("4", warning.Text);
                 var listed = new List<string>();
                 _onDialog = dialog =>
                 {
                     var missingForm = (ContractMissingFieldsForm)dialog;
-                    var grid = Get<DataGridView>(missingForm, "dataGridViewResult");
+                    var grid = ImportTests.Field<DataGridView>(missingForm, "dataGridViewResult");
                     for (int r = 0; r < grid.Rows.Count; r++)
                     {
                         listed.Add(grid[0, r].Value + ":" + grid[1, r].Value);
@@ -343,7 +342,7 @@ namespace DbeTracking.Tests
             using (var form = new ContractMissingFieldsForm(new Dictionary<int, List<string>> { [170101] = new List<string> { field } }))
             {
                 form.Show();
-                Assert.Equal(kept, Enter(form, Get<DataGridView>(form, "dataGridViewResult"), 0, typed));
+                Assert.Equal(kept, Enter(form, ImportTests.Field<DataGridView>(form, "dataGridViewResult"), 0, typed));
                 Assert.Equal(boxTitle, _boxes.Select(b => b.Split(':')[0]).SingleOrDefault());
             }
         }
@@ -358,17 +357,17 @@ namespace DbeTracking.Tests
             using (var form = new ErrorForm())
             {
                 form.Show();
-                var grid = Get<DataGridView>(form, "dataGridViewErrors");
-                Func<string> page = () => Get<Label>(form, "labelPage").Text + " " + grid.Rows.Count + " " + grid[3, 0].Value + " " + Get<Button>(form, "buttonPrevious").Enabled + " " + Get<Button>(form, "buttonNext").Enabled;
+                var grid = ImportTests.Field<DataGridView>(form, "dataGridViewErrors");
+                Func<string> page = () => ImportTests.Field<Label>(form, "labelPage").Text + " " + grid.Rows.Count + " " + grid[3, 0].Value + " " + ImportTests.Field<Button>(form, "buttonPrevious").Enabled + " " + ImportTests.Field<Button>(form, "buttonNext").Enabled;
                 Assert.Equal("Page 1 of 2 (150 errors) 100 m0 False True", page());
                 Call(form, "buttonNext_Click", null, EventArgs.Empty);
                 Assert.Equal("Page 2 of 2 (150 errors) 50 m100 True False", page());
                 Call(form, "buttonPrevious_Click", null, EventArgs.Empty);
                 Assert.Equal("Page 1 of 2 (150 errors) 100 m0 False True", page());
-                Assert.True(Get<Button>(form, "buttonExport").Visible);
+                Assert.True(ImportTests.Field<Button>(form, "buttonExport").Visible);
 
                 var path = Path.GetTempFileName();
-                Assert.True(DataProvider.ExportAllLogs(Get<IMongoDatabase>(form, "_database"), path));
+                Assert.True(DataProvider.ExportAllLogs(ImportTests.Field<IMongoDatabase>(form, "_database"), path));
                 var lines = File.ReadAllLines(path);
                 Assert.Equal(151, lines.Length);
                 Assert.Equal("Timestamp,Type,Path,Message", lines[0]);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using CsvHelper;
@@ -107,8 +106,8 @@ namespace DbeTracking.Tests
             ImportData.Load();
             using (var form = Show(new ReportsForm()))
             {
-                Assert.Equal(new decimal[] { 10, 2016 }, new[] { F<NumericUpDown>(form, "numericUpDownStartMonth").Value, F<NumericUpDown>(form, "numericUpDownStartYear").Value });
-                F<RadioButton>(form, "radioButtonDbePaymentsPerCounty").Checked = true;
+                Assert.Equal(new decimal[] { 10, 2016 }, new[] { ImportTests.Field<NumericUpDown>(form, "numericUpDownStartMonth").Value, ImportTests.Field<NumericUpDown>(form, "numericUpDownStartYear").Value });
+                ImportTests.Field<RadioButton>(form, "radioButtonDbePaymentsPerCounty").Checked = true;
                 var path = Tmp(".xlsx");
                 var boxes = Click(form, "buttonSave", path, b => b.Count > 0);
                 Assert.Equal(new[] { "Report has exported successfully." }, boxes);
@@ -183,8 +182,6 @@ namespace DbeTracking.Tests
 
         // ---- The forms, shown under Xvfb; their message boxes and save dialog are answered by a timer ----
 
-        static T F<T>(object o, string name) => (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-
         /// <summary>Properties.Settings.Default.ForecastLastUpdate (the settings class is internal).</summary>
         static string LastUpdate()
         {
@@ -212,7 +209,7 @@ namespace DbeTracking.Tests
                 foreach (var open in Application.OpenForms.Cast<Form>().Where(f => f != form).ToList())
                     if (open.GetType().Name == "MessageBoxForm")
                     {
-                        boxes.Add((string)open.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(open));
+                        boxes.Add(ImportTests.Field<string>(open, "msgbox_text"));
                         open.Close();
                     }
                     else if (open.Text == "Save As")
@@ -222,7 +219,7 @@ namespace DbeTracking.Tests
                     }
             };
             timer.Start();
-            F<Button>(form, button).PerformClick();
+            ImportTests.Field<Button>(form, button).PerformClick();
             for (var until = DateTime.Now.AddSeconds(30); done != null && !done(boxes) && DateTime.Now < until;)
             {
                 Application.DoEvents();
@@ -238,11 +235,11 @@ namespace DbeTracking.Tests
             ImportData.Load();
             using (var form = Show(new ForecastForm()))
             {
-                var conf = F<List<Confidence>>(form, "_confidence").Single();
+                var conf = ImportTests.Field<List<Confidence>>(form, "_confidence").Single();
                 Assert.Equal(new object[] { "V1001", 2, 1, Math.Round(Conf, 6), 0.23 },
                     new object[] { conf.Contractor, conf.TotalContracts.Count, conf.ValidContracts.Single() == 170101 ? 1 : 0, Math.Round(conf.ConfidenceAverage, 6), conf.ConfidenceTotal });
-                Assert.Equal(new[] { 170102 }, F<ListBox>(form, "listBoxContracts").Items.Cast<int>());
-                Assert.Equal(LastUpdate(), F<Label>(form, "labelLastUpdateDate").Text);
+                Assert.Equal(new[] { 170102 }, ImportTests.Field<ListBox>(form, "listBoxContracts").Items.Cast<int>());
+                Assert.Equal(LastUpdate(), ImportTests.Field<Label>(form, "labelLastUpdateDate").Text);
             }
         }
 
@@ -253,12 +250,12 @@ namespace DbeTracking.Tests
             DataProvider.DropContractor(db);
             using (var form = Show(new ForecastForm()))
             {
-                Assert.Empty(F<List<Confidence>>(form, "_confidence"));
+                Assert.Empty(ImportTests.Field<List<Confidence>>(form, "_confidence"));
                 var boxes = Click(form, "buttonUpdate", done: b => b.Count > 0);
                 Assert.Equal(new[] { "The data has been updated successfully" }, boxes);
-                Assert.Equal(Math.Round(Conf, 6), Math.Round(F<List<Confidence>>(form, "_confidence").Single().ConfidenceAverage, 6));
+                Assert.Equal(Math.Round(Conf, 6), Math.Round(ImportTests.Field<List<Confidence>>(form, "_confidence").Single().ConfidenceAverage, 6));
                 var today = DateTime.Now.ToString("yyyy-MM-dd");
-                Assert.Equal(new[] { today, today }, new[] { LastUpdate(), F<Label>(form, "labelLastUpdateDate").Text });
+                Assert.Equal(new[] { today, today }, new[] { LastUpdate(), ImportTests.Field<Label>(form, "labelLastUpdateDate").Text });
             }
         }
 
@@ -269,7 +266,7 @@ namespace DbeTracking.Tests
             using (var form = Show(new ForecastForm()))
             {
                 Click(form, "buttonChartHistogram");
-                var chart = F<LiveCharts.WinForms.CartesianChart>(form, "cartesianChart");
+                var chart = ImportTests.Field<LiveCharts.WinForms.CartesianChart>(form, "cartesianChart");
                 Assert.Equal(new[] { 0, 0, 1, 0, 0, 0, 0, 0, 0, 0 }, chart.Series.Single().Values.Cast<int>());
                 Assert.Equal(new[] { "10%", "30%", "100%" }, new[] { 0, 2, 9 }.Select(i => chart.AxisX.Single().Labels[i]));
                 Assert.True(chart.Visible);
@@ -282,12 +279,12 @@ namespace DbeTracking.Tests
             ImportData.Load();
             using (var form = Show(new ForecastForm()))
             {
-                F<ListBox>(form, "listBoxContracts").SelectedItem = 170102;
+                ImportTests.Field<ListBox>(form, "listBoxContracts").SelectedItem = 170102;
                 Assert.Empty(Click(form, "buttonChartForecast"));
                 Assert.Equal(new[] { N(38400), N(38400 * Conf), N(13500), Conf.ToString("P") },
-                    new[] { "labelTotalValue", "labelForecastValue", "labelPaidValue", "labelConfidenceValue" }.Select(l => F<Label>(form, l).Text));
-                Assert.True(F<Panel>(form, "panelForecastSummary").Visible);
-                var chart = F<LiveCharts.WinForms.CartesianChart>(form, "cartesianChart");
+                    new[] { "labelTotalValue", "labelForecastValue", "labelPaidValue", "labelConfidenceValue" }.Select(l => ImportTests.Field<Label>(form, l).Text));
+                Assert.True(ImportTests.Field<Panel>(form, "panelForecastSummary").Visible);
+                var chart = ImportTests.Field<LiveCharts.WinForms.CartesianChart>(form, "cartesianChart");
                 Assert.Equal(new[] { Math.Round(13500 - 38400.0, 2), Math.Round(13500 - 38400 * Conf, 2) }, chart.Series.Select(s => s.Values.Cast<double>().Single()));
                 Assert.Equal(new DateTime(2018, 5, 1).ToShortDateString(), chart.AxisX.Single().Labels.Single());
             }
@@ -301,11 +298,11 @@ namespace DbeTracking.Tests
             ImportData.Load(last);
             using (var form = Show(new ForecastForm()))
             {
-                var list = F<ListBox>(form, "listBoxContracts");
+                var list = ImportTests.Field<ListBox>(form, "listBoxContracts");
                 if (choose) list.SelectedItem = 170102;
                 else list.ClearSelected();
                 Assert.Equal(new[] { warning }, Click(form, "buttonChartForecast", done: b => b.Count > 0));
-                Assert.False(F<Panel>(form, "panelForecastSummary").Visible);
+                Assert.False(ImportTests.Field<Panel>(form, "panelForecastSummary").Visible);
             }
         }
 
@@ -316,7 +313,7 @@ namespace DbeTracking.Tests
             using (var form = Show(new ForecastForm()))
             {
                 var path = Tmp(".xlsx");
-                F<SaveFileDialog>(form, "saveFileDialogItems").FileName = "confidence.xlsx";
+                ImportTests.Field<SaveFileDialog>(form, "saveFileDialogItems").FileName = "confidence.xlsx";
                 Assert.Equal(new[] { "The data has been exported successfully" }, Click(form, "buttonExport", path, b => b.Count > 0));
                 var lines = Lines(path);
                 Assert.StartsWith("Contractor ID|Total Contracts|Valid Contracts|Confidence (Average %)", lines[0]);
