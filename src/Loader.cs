@@ -97,6 +97,14 @@ namespace ELTEMEX
             _progressScreen.Visible = false;
             _splashScreen.Visible = false;
             
+            // A work method that threw has no result: its error is shown and the callback skipped.
+            if (e.Error != null)
+            {
+                Console.WriteLine(e.Error.ToString());
+                MessageBox.Show("Error: " + e.Error.GetBaseException().Message);
+                return;
+            }
+
             // Raised on the thread that started the worker, after the layout is restored, so the
             // callback may update controls.
             if (_completedMethod != null) _completedMethod(e.Result);

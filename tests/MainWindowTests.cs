@@ -376,6 +376,26 @@ namespace DbeTracking.Tests
             }
         }
 
+        /// <summary>The loader that runs every main window job: a job that throws shows its error and skips the update.</summary>
+        [Fact]
+        public void LoaderShowsTheErrorOfAFailedJob()
+        {
+            StartUi();
+            using (var form = new Form())
+            {
+                var panel = new Panel { Name = "panel" };
+                form.Controls.Add(panel);
+                form.Show();
+                var loader = new Loader(form);
+                bool completed = false;
+                loader.Run(false, "", "Loading...", null, doArgs => throw new InvalidOperationException("no database"), comArgs => completed = true);
+                Pump(() => _boxes.Count > 0);
+                Assert.Equal(": Error: no database", _boxes.Single());
+                Assert.False(completed);
+                Assert.True(panel.Visible);
+            }
+        }
+
         [Theory]
         [InlineData("Yes", " /  / ", "All")]
         [InlineData("No", "170102,170101 / V1001 / D2001,D2002", "All,OKLAHOMA,TULSA")]
