@@ -28,9 +28,9 @@ namespace ELTEMEX
             numericUpDownStartMonth.Value = 10;
 
             // DateTime.MinValue means there is no first start date, so the start year keeps the
-            // designer default of 2000.
+            // designer default of 2000. A year below the control's minimum is raised to it.
             if (!firstStartDate.Equals(DateTime.MinValue))
-                numericUpDownStartYear.Value = firstStartDate.Month < 10 ? firstStartDate.Year - 1 : firstStartDate.Year;
+                numericUpDownStartYear.Value = Math.Max(numericUpDownStartYear.Minimum, firstStartDate.Month < 10 ? firstStartDate.Year - 1 : firstStartDate.Year);
 
             var lastTransactionDate = DateTime.Now;
 

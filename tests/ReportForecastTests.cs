@@ -115,6 +115,25 @@ namespace DbeTracking.Tests
             }
         }
 
+        [Fact]
+        public void ReportsFormOpensWhenTheFirstStartIsBeforeOctober2000()
+        {
+            var contract = Contract.GetInstance();
+            contract.ContractId = 1;
+            contract.StartDate = new DateTime(2000, 3, 1);
+            Assert.True(DataProvider.InsertContract(ImportData.Reset(), new List<Contract> { contract }));
+            var thrown = new List<Exception>();
+            ThreadExceptionEventHandler record = (s, e) => thrown.Add(e.Exception);
+            Application.ThreadException += record;
+            try
+            {
+                using (var form = Show(new ReportsForm()))
+                    Assert.Equal(2000, ImportTests.Field<NumericUpDown>(form, "numericUpDownStartYear").Value);
+            }
+            finally { Application.ThreadException -= record; }
+            Assert.Empty(thrown);
+        }
+
         /// <summary>Quarters are calendar quarters of the date paid; the DBE target is booked in the start year only.</summary>
         [Fact]
         public void PaymentQuartersAndYears()
