@@ -17,7 +17,7 @@ namespace ELTEMEX
     {
         /// <summary>
         /// Sorts the paths by detected kind. Every kind has a list, even if empty, and unrecognised
-        /// files are dropped without an error.
+        /// or unreadable files are dropped without an error.
         /// </summary>
         public static Dictionary<ImportType, List<string>> CheckBeforeImport(string[] paths)
         {
@@ -37,7 +37,16 @@ namespace ELTEMEX
             ImportType? type;
             foreach (string path in paths)
             {
-                type = IsValidFile(path);
+                // A file that cannot be opened or read is left out like one of no known kind.
+                try
+                {
+                    type = IsValidFile(path);
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine(e.ToString());
+                    type = null;
+                }
                 if (type != null) data[(ImportType)type].Add(path);
             }
             return data;
@@ -89,7 +98,7 @@ namespace ELTEMEX
         private static ImportType? IsValidFile(string path)
         {
             ImportType? type = null;
-            string extension = Path.GetExtension(path);
+            string extension = Path.GetExtension(path).ToLower();
             if (extension.Equals(".xlsx"))
             {
                 Stopwatch sw = new Stopwatch();
@@ -97,7 +106,7 @@ namespace ELTEMEX
                 using (ExcelPackage pk = new ExcelPackage(new FileInfo(path)))
                 {
                     // Only the first worksheet is checked. A workbook with no sheets makes First()
-                    // throw, and nothing here catches it.
+                    // throw, and CheckBeforeImport leaves the file out.
                     ExcelWorksheet ws = pk.Workbook.Worksheets.First();
                     if (new ExcelHelper.ItemCodeFile(ws, path).IsHeaderValid()) type = ImportType.Item_Code;
                     else if (new ExcelHelper.ProposalFile(ws, path).IsHeaderValid()) type = ImportType.Proposal;
@@ -151,7 +160,7 @@ namespace ELTEMEX
         /// </summary>
         private static List<Error> ItemCodeList(IMongoDatabase database, string path)
         {
-            string extension = Path.GetExtension(path);
+            string extension = Path.GetExtension(path).ToLower();
             List<Error> errors = new List<Error>();
             if (extension.Equals(".xlsx"))
             {
@@ -221,7 +230,7 @@ namespace ELTEMEX
 
         private static List<Error> Proposal(IMongoDatabase database, string path)
         {
-            string extension = Path.GetExtension(path);
+            string extension = Path.GetExtension(path).ToLower();
             List<Error> errors = new List<Error>();
             if (extension.Equals(".xlsx"))
             {
@@ -316,7 +325,7 @@ namespace ELTEMEX
         }
         private static List<Error> WinningBid(IMongoDatabase database, string path)
         {
-            string extension = Path.GetExtension(path);
+            string extension = Path.GetExtension(path).ToLower();
             List<Error> errors = new List<Error>();
             if (extension.Equals(".xlsx"))
             {
@@ -439,7 +448,7 @@ namespace ELTEMEX
 
         private static List<Error> Category(IMongoDatabase database, string path)
         {
-            string extension = Path.GetExtension(path);
+            string extension = Path.GetExtension(path).ToLower();
             List<Error> errors = new List<Error>();
             if (extension.Equals(".xlsx"))
             {
@@ -538,7 +547,7 @@ namespace ELTEMEX
         }
         private static List<Error> Subcontract(IMongoDatabase database, string path)
         {
-            string extension = Path.GetExtension(path);
+            string extension = Path.GetExtension(path).ToLower();
             List<Error> errors = new List<Error>();
             if (extension.Equals(".xlsx"))
             {
@@ -640,7 +649,7 @@ namespace ELTEMEX
         }
         private static List<Error> SubcontractItem(IMongoDatabase database, string path)
         {
-            string extension = Path.GetExtension(path);
+            string extension = Path.GetExtension(path).ToLower();
             List<Error> errors = new List<Error>();
             if (extension.Equals(".xlsx"))
             {
@@ -758,7 +767,7 @@ namespace ELTEMEX
         /// </summary>
         private static List<Error> ItemPayment(IMongoDatabase database, string path)
         {
-            string extension = Path.GetExtension(path);
+            string extension = Path.GetExtension(path).ToLower();
             List<Error> errors = new List<Error>();
             if (extension.Equals(".xlsx"))
             {
@@ -872,7 +881,7 @@ namespace ELTEMEX
                         }
                         // The item code statistics are rebuilt from all stored payments after the
                         // import, and then the forecasts are synced.
-                        SyncItemCode(database);
+                        errors.AddRange(SyncItemCode(database));
                         ContractorForecastHelper.Sync(database);
                         SubcontractorForecastHelper.Sync(database);
                         return errors;
@@ -929,7 +938,7 @@ namespace ELTEMEX
 
         private static List<Error> PrimePayment(IMongoDatabase database, string path)
         {
-            string extension = Path.GetExtension(path);
+            string extension = Path.GetExtension(path).ToLower();
             List<Error> errors = new List<Error>();
             if (extension.Equals(".xlsx"))
             {
@@ -1058,7 +1067,7 @@ namespace ELTEMEX
         /// </summary>
         private static List<Error> SubcontractPayment(IMongoDatabase database, string path)
         {
-            string extension = Path.GetExtension(path);
+            string extension = Path.GetExtension(path).ToLower();
             List<Error> errors = new List<Error>();
             bool skip = false;
             if (extension.Equals(".xlsx"))
@@ -1276,7 +1285,7 @@ namespace ELTEMEX
 
         private static List<Error> CloseOutContract(IMongoDatabase database, string path)
         {
-            string extension = Path.GetExtension(path);
+            string extension = Path.GetExtension(path).ToLower();
             List<Error> errors = new List<Error>();
             if (extension.Equals(".xlsx"))
             {
@@ -1407,7 +1416,7 @@ namespace ELTEMEX
         /// </summary>
         private static List<Error> DbeVendor(IMongoDatabase database, string path)
         {
-            string extension = Path.GetExtension(path);
+            string extension = Path.GetExtension(path).ToLower();
             List<Error> errors = new List<Error>();
             if (extension.Equals(".csv"))
             {
@@ -1446,9 +1455,21 @@ namespace ELTEMEX
                 }
                 NumbersToBeRemoved.ForEach(r => records.RemoveAll(v => v.CertificationNumber == r));
 
-                // Each remaining row is upserted one by one, and any failure is ignored because no
-                // error is recorded.
-                records.ForEach(r => DataProvider.UpsertDbeVendor(database, r));
+                // Each remaining row is upserted one by one, and each failure is recorded as an
+                // error.
+                records.ForEach(r =>
+                {
+                    if (DataProvider.UpsertDbeVendor(database, r) == -1)
+                    {
+                        errors.Add(new Error
+                        {
+                            Timestamp = DateTime.Now,
+                            Type = ErrorType.Database,
+                            Path = path,
+                            Message = "Unable to import the DBE vendor " + r.CertificationNumber + " to the database."
+                        });
+                    }
+                });
 
                 return errors;
             }
@@ -1467,7 +1488,7 @@ namespace ELTEMEX
         /// </summary>
         private static List<Error> DbeCertificateNumber(IMongoDatabase database, string path)
         {
-            string extension = Path.GetExtension(path);
+            string extension = Path.GetExtension(path).ToLower();
             List<Error> errors = new List<Error>();
             if (extension.Equals(".csv"))
             {
@@ -1493,7 +1514,19 @@ namespace ELTEMEX
                     allVendors[index].VendorID = record.VendorId;
                 }
 
-                allVendors.ForEach(r => DataProvider.UpsertDbeVendor(database, r));
+                allVendors.ForEach(r =>
+                {
+                    if (DataProvider.UpsertDbeVendor(database, r) == -1)
+                    {
+                        errors.Add(new Error
+                        {
+                            Timestamp = DateTime.Now,
+                            Type = ErrorType.Database,
+                            Path = path,
+                            Message = "Unable to import the DBE vendor " + r.CertificationNumber + " to the database."
+                        });
+                    }
+                });
 
                 return errors;
             }
@@ -1723,9 +1756,8 @@ namespace ELTEMEX
                     }
                     if (loader != null)
                     {
-                        // Progress grows by the batch count on each batch. After n batches the
-                        // loader receives n * numberOfBatch.
-                        progress += numberOfBatch;
+                        // The share of batches done, as the percentage the progress screen shows.
+                        progress = (batchIndex + 1) * 100 / numberOfBatch;
                         loader.ReportProgress(progress);
                     }
                 }
@@ -1901,9 +1933,8 @@ namespace ELTEMEX
                     }
                     if (loader != null)
                     {
-                        // Progress grows by the batch count on each batch. After n batches the
-                        // loader receives n * numberOfBatch.
-                        progress += numberOfBatch;
+                        // The share of batches done, as the percentage the progress screen shows.
+                        progress = (batchIndex + 1) * 100 / numberOfBatch;
                         loader.ReportProgress(progress);
                     }
                 }

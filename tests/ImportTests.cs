@@ -133,11 +133,14 @@ namespace DbeTracking.Tests
                 ImportData.WriteXlsx(Path.Combine(dir, "bad_header.xlsx"), rows),
                 ImportData.WriteText(Path.Combine(dir, "bad_header.csv"), "A,B\n1,2\n"),
                 ImportData.WriteText(Path.Combine(dir, "notes.txt"), "PROPOSAL_NM"),
+                ImportData.WriteText(Path.Combine(dir, "corrupt.xlsx"), "not a workbook"),
             };
-            File.Copy(ImportData.Paths[ImportType.Item_Code], Path.Combine(dir, "upper.XLSX"), true);
-            var types = ImportHelper.CheckBeforeImport(files.Append(Path.Combine(dir, "upper.XLSX")).ToArray());
+            var upper = Path.Combine(dir, "upper.XLSX");
+            File.Copy(ImportData.Paths[ImportType.Item_Code], upper, true);
+            var types = ImportHelper.CheckBeforeImport(files.Append(upper).ToArray());
             Assert.Equal(Enumerable.Range(0, 12).Select(i => (ImportType)i), types.Keys);
-            Assert.All(types.Values, v => Assert.Empty(v));
+            Assert.Equal(new[] { upper }, types[ImportType.Item_Code]);
+            Assert.All(types.Where(t => t.Key != ImportType.Item_Code), t => Assert.Empty(t.Value));
         }
 
         [Fact]

@@ -191,7 +191,7 @@ namespace ELTEMEX.Code.ExcelHelper
         /// </summary>
         public int CurrentRowCount { get { return CurrentRow; } }
 
-        public int ColumnSize { get { return 9; } }
+        public int ColumnSize { get { return 11; } }
 
         public override string ToString()
         {
