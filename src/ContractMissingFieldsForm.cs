@@ -104,8 +104,7 @@ namespace ELTEMEX
                 }
                 else if (dataGridViewResult[1, e.RowIndex].Value.ToString() == "total_bid_amount")
                 {
-                    // Zero passes, despite the message asking for a value greater than zero.
-                    if (!double.TryParse(value, out double doubleValue) || doubleValue < 0)
+                    if (!double.TryParse(value, out double doubleValue) || doubleValue <= 0)
                     {
                         MessageBox.Show("Total Bid Amount should be a decimal number greater than zero.", "Invalid Value", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         dataGridViewResult[e.ColumnIndex, e.RowIndex].Value = "";
@@ -153,7 +152,7 @@ namespace ELTEMEX
                 }
                 else if (dataGridViewResult[1, e.RowIndex].Value.ToString() == "bid_days")
                 {
-                    if (!int.TryParse(value, out int intValue) || intValue < 0)
+                    if (!int.TryParse(value, out int intValue) || intValue <= 0)
                     {
                         MessageBox.Show("Bid Days should be an integer number greater than zero.", "Invalid Value", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         dataGridViewResult[e.ColumnIndex, e.RowIndex].Value = "";
@@ -200,6 +199,8 @@ namespace ELTEMEX
         /// </summary>
         private void buttonSave_Click(object sender, EventArgs e)
         {
+            // A save still running is left to finish; the worker takes one run at a time.
+            if (this.backgroundWorkerSave.IsBusy) return;
             if (MessageBox.Show("Are you sure to save all the modifications you made?", "Confirmation", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
             {
                 Dictionary<int, Dictionary<string, string>> data = new Dictionary<int, Dictionary<string, string>>();
