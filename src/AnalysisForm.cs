@@ -87,8 +87,9 @@ namespace ELTEMEX
                         // Start defaults to October of the year whose October precedes the first
                         // contract start; a start in March 2015 gives October 2014, and one in
                         // November 2015 gives October 2015. When no start date is found the
-                        // designer default year is kept.
-                        numericUpDownStartAnalysisYear.Value = startAt.Month < 10 ? startAt.Year - 1 : startAt.Year;
+                        // designer default year is kept. A year below the control's minimum is
+                        // raised to it.
+                        numericUpDownStartAnalysisYear.Value = Math.Max(numericUpDownStartAnalysisYear.Minimum, startAt.Month < 10 ? startAt.Year - 1 : startAt.Year);
                     }
 
                     DateTime endAt = DateTime.Now;
@@ -489,6 +490,7 @@ namespace ELTEMEX
                     width = newWidth;
                 }
             }
+            g.Dispose();
             comboBox.DropDownWidth = width;
         }
 
@@ -703,6 +705,14 @@ namespace ELTEMEX
             groupBoxAnalysisType.Enabled = true;
             flowLayoutPanelParameters.Enabled = true;
             buttonAnalyze.Image = null;
+
+            // A failed analysis leaves no result to draw, so only its error is shown.
+            if (e.Error != null)
+            {
+                Console.WriteLine(e.Error.ToString());
+                MessageBox.Show("Error: " + e.Error.GetBaseException().Message);
+                return;
+            }
 
             // race conscious tip
             if (_analysisHelper.RaceConsious == -1)

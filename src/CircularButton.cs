@@ -30,7 +30,11 @@ namespace ELTEMEX
             // button stays an ellipse after resizing.
             System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
             path.AddEllipse(0, 0, ClientSize.Width, ClientSize.Height);
+            // The region replaced here and the path are released, since each paint makes new ones.
+            System.Drawing.Region region = this.Region;
             this.Region = new System.Drawing.Region(path);
+            if (region != null) region.Dispose();
+            path.Dispose();
             base.OnPaint(args);
         }
     }

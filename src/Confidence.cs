@@ -243,9 +243,8 @@ namespace ELTEMEX
                     }
                     if (loader != null)
                     {
-                        // This adds the loop count, not one, so the reported figure grows by loops
-                        // on each batch.
-                        totloops += loops;
+                        // The share of batches done, as the percentage the progress screen shows.
+                        totloops = (i + 1) * 100 / loops;
                         loader.ReportProgress(totloops);
                     }
                 }

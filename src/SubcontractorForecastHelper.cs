@@ -99,7 +99,8 @@ namespace ELTEMEX
 
                     if (loader != null)
                     {
-                        progress += total;
+                        // The share of batches done, as the percentage the progress screen shows.
+                        progress = (time + 1) * 100 / total;
                         loader.ReportProgress(progress);
                     }
                 }
