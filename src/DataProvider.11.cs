@@ -26,10 +26,9 @@ namespace ELTEMEX
             // caller picked is the day matched. A ToUniversalTime call here would move the
             // boundary by the local offset.
             startDate = DateTime.SpecifyKind(startDate.Date, DateTimeKind.Utc);
-            // endDate is also cut to midnight, and the match below uses $lte. A payment stamped
-            // after 00:00 on the end day therefore falls outside the range, while one stamped
-            // exactly at midnight is included.
-            endDate = DateTime.SpecifyKind(endDate.Date, DateTimeKind.Utc);
+            // endDate becomes midnight after the end day, and the match below uses $lt, so a
+            // payment stamped at any time on the end day falls inside the range.
+            endDate = DateTime.SpecifyKind(endDate.Date.AddDays(1), DateTimeKind.Utc);
 
             /* first define our return value, essentially a dictionary and the fields to return */
             Dictionary<string, List<Code.Data.PaymentPerCounty>> returnValue = new Dictionary<string, List<Code.Data.PaymentPerCounty>>();
@@ -62,7 +61,7 @@ namespace ELTEMEX
                                 "payments.date": 
                                     { 
                                         $gte: startDate, 
-                                        $lte: endDate 
+                                        $lt: endDate 
                                      },
                                 "payments.dbe_type": true
                              } 
@@ -74,7 +73,7 @@ namespace ELTEMEX
                             { "payments.date", new BsonDocument
                             {
                                 { "$gte", startDate },
-                                { "$lte", endDate }
+                                { "$lt", endDate }
                             } },
                             {
                                 "payments.dbe_type", true
@@ -220,9 +219,9 @@ namespace ELTEMEX
             // SpecifyKind labels the date as UTC without shifting it, so the date boundaries are
             // the calendar days the caller chose.
             startDate = DateTime.SpecifyKind(startDate.Date, DateTimeKind.Utc);
-            // endDate is cut to midnight and compared with $lte below, so only the first instant
-            // of the end day counts.
-            endDate = DateTime.SpecifyKind(endDate.Date, DateTimeKind.Utc);
+            // endDate becomes midnight after the end day and is compared with $lt below, so the
+            // whole end day counts.
+            endDate = DateTime.SpecifyKind(endDate.Date.AddDays(1), DateTimeKind.Utc);
 
             /* first define our return value, essentially a dictionary and the fields to return */
             Dictionary<string, List<Code.Data.PaymentPerCounty>> returnValue = new Dictionary<string, List<Code.Data.PaymentPerCounty>>();
@@ -251,7 +250,7 @@ namespace ELTEMEX
                                 "payments.date": 
                                     { 
                                         $gte: startDate, 
-                                        $lte: endDate 
+                                        $lt: endDate 
                                      }
                              } 
                     } 
@@ -262,7 +261,7 @@ namespace ELTEMEX
                             { "payments.date", new BsonDocument
                             {
                                 { "$gte", startDate },
-                                { "$lte", endDate }
+                                { "$lt", endDate }
                             } }
                         };
                 // This is the same range test as the DBE report but with no dbe_type filter, so
@@ -390,9 +389,9 @@ namespace ELTEMEX
             // The date is relabelled as UTC, not converted, so the day boundaries match what the
             // caller picked.
             startDate = DateTime.SpecifyKind(startDate.Date, DateTimeKind.Utc);
-            // The end date is cut to midnight and tested with $lte, so payments later that day are
-            // excluded.
-            endDate = DateTime.SpecifyKind(endDate.Date, DateTimeKind.Utc);
+            // The end date becomes midnight after the end day and is tested with $lt, so payments
+            // later that day are included.
+            endDate = DateTime.SpecifyKind(endDate.Date.AddDays(1), DateTimeKind.Utc);
 
             /* first define our return value, essentially a dictionary and the fields to return */
             Dictionary<string, List<Code.Data.PaymentPerItemCode>> returnValue = new Dictionary<string, List<Code.Data.PaymentPerItemCode>>();
@@ -420,7 +419,7 @@ namespace ELTEMEX
                                 "payments.date": 
                                     { 
                                         $gte: startDate, 
-                                        $lte: endDate 
+                                        $lt: endDate 
                                      }
                              } 
                     } 
@@ -431,7 +430,7 @@ namespace ELTEMEX
                             { "payments.date", new BsonDocument
                             {
                                 { "$gte", startDate },
-                                { "$lte", endDate }
+                                { "$lt", endDate }
                             } }
                         };
                 // This matches the same payments as the code-first report; only the grouping order

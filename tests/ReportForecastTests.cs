@@ -8,6 +8,8 @@ using System.Windows.Forms;
 using CsvHelper;
 using ELTEMEX;
 using ELTEMEX.Code.Data;
+using MongoDB.Bson;
+using MongoDB.Driver;
 using OfficeOpenXml;
 using Xunit;
 
@@ -339,6 +341,23 @@ namespace DbeTracking.Tests
                 var pct = Math.Round(Conf * 100, 2);
                 Assert.Equal(new[] { string.Join("|", new object[] { "V1001", 2, 1, pct, pct, pct, pct, pct, 23 }) }, lines.Skip(1));
             }
+        }
+
+        /// <summary>A payment stamped later in the day on the last day of the range counts in both item code reports.</summary>
+        [Fact]
+        public void ItemCodeReportsIncludeTheWholeLastDay()
+        {
+            var db = ImportData.Load();
+            db.GetCollection<BsonDocument>(ItemCode.CollectionName).UpdateOne(new BsonDocument("code", "202A0100"), new BsonDocument("$push", new BsonDocument("payments", new BsonDocument {
+                { "county", "TULSA" }, { "contract_id", 170101 }, { "prime_vendor_id", "V1001" }, { "dbe_type", true },
+                { "date", new DateTime(2017, 4, 30, 15, 30, 0, DateTimeKind.Utc) }, { "paid_amount", 1000.0 } })));
+            var p5 = new CultureInfo("en-US", false).NumberFormat;
+            p5.PercentDecimalDigits = 5;
+            string perCounty = Tmp(".csv"), perItemCode = Tmp(".csv");
+            Assert.Equal("", new ReportHelper().Generate(perCounty, ReportType.Total_DBE_Payments_Per_County_Per_Item_Code, new DateTime(2017, 4, 1), new DateTime(2017, 4, 30)));
+            Assert.Contains(J("202A0100", "UNCLASSIFIED EXCAVATION", "TULSA", 23000, 1.0.ToString("P", p5), 1.0.ToString("P", p5)), Lines(perCounty));
+            Assert.Equal("", new ReportHelper().Generate(perItemCode, ReportType.Total_DBE_Payments_Per_Item_Code_Per_County, new DateTime(2017, 4, 1), new DateTime(2017, 4, 30)));
+            Assert.Contains(J("TULSA", "202A0100", "UNCLASSIFIED EXCAVATION", 23000, 23000, 1.0.ToString("P")), Lines(perItemCode));
         }
     }
 }
