@@ -34,9 +34,9 @@ namespace ELTEMEX
             Dictionary<string, List<Code.Data.PaymentPerCounty>> returnValue = new Dictionary<string, List<Code.Data.PaymentPerCounty>>();
 
 
-            // Any failure, including a cast error while reading results, is caught below. The
-            // caller then gets whatever was collected up to that point, so an empty or partial
-            // dictionary does not prove there were no payments.
+            // Any failure, including a cast error while reading results, is written to the
+            // console below and passed on to the caller, so a partial dictionary is never
+            // returned as if it were complete.
             try
             {
                 // Each document is one item code holding an array of payments. All work happens in
@@ -176,7 +176,7 @@ namespace ELTEMEX
                         foreach (var document in batch)
                         {
                             // The code must be stored as a string. A numeric or missing code makes
-                            // AsString throw, which ends the loop through the catch.
+                            // AsString throw, which the catch passes on to the caller.
                             string itemCode = document["_id"].AsString;
                             // Each key is unique because the second group stage produced one
                             // document per code.
@@ -206,7 +206,7 @@ namespace ELTEMEX
             catch (Exception ex)
             {
                 Console.WriteLine(ex.ToString());
-                return returnValue;
+                throw;
             }
         }
 
@@ -226,8 +226,7 @@ namespace ELTEMEX
             /* first define our return value, essentially a dictionary and the fields to return */
             Dictionary<string, List<Code.Data.PaymentPerCounty>> returnValue = new Dictionary<string, List<Code.Data.PaymentPerCounty>>();
 
-            // On failure the caller gets the dictionary as filled so far, which may be partial or
-            // empty.
+            // On failure the exception is passed on to the caller, not a partial dictionary.
             try
             {
                 var collection = database.GetCollection<Code.Data.ItemCode>(Code.Data.ItemCode.CollectionName);
@@ -361,7 +360,7 @@ namespace ELTEMEX
                             foreach (var item in document["counties"].AsBsonArray)
                             {
                                 // County must be a string and the payment sum must be a double, or
-                                // the cast throws and the method returns a partial result.
+                                // the cast throws and the caller gets the exception.
                                 returnValue[itemCode].Add(new Code.Data.PaymentPerCounty
                                 {
                                     County = item["county"].AsString,
@@ -376,7 +375,7 @@ namespace ELTEMEX
             catch (Exception ex)
             {
                 Console.WriteLine(ex.ToString());
-                return returnValue;
+                throw;
             }
         }
 
@@ -396,7 +395,7 @@ namespace ELTEMEX
             /* first define our return value, essentially a dictionary and the fields to return */
             Dictionary<string, List<Code.Data.PaymentPerItemCode>> returnValue = new Dictionary<string, List<Code.Data.PaymentPerItemCode>>();
 
-            // Failures are caught below and return the dictionary as filled so far.
+            // Failures are written to the console below and passed on to the caller.
             try
             {
                 var collection = database.GetCollection<Code.Data.ItemCode>(Code.Data.ItemCode.CollectionName);
@@ -546,7 +545,7 @@ namespace ELTEMEX
                             foreach (var item in document["codes"].AsBsonArray)
                             {
                                 // The description must be a string. A code whose description is
-                                // missing ends the read through the catch.
+                                // missing ends the read, and the caller gets the exception.
                                 returnValue[county].Add(new Code.Data.PaymentPerItemCode
                                 {
                                     ItemCode = item["code"].AsString,
@@ -562,7 +561,7 @@ namespace ELTEMEX
             catch (Exception ex)
             {
                 Console.WriteLine(ex.ToString());
-                return returnValue;
+                throw;
             }
         }
 
