@@ -33,10 +33,10 @@ namespace ELTEMEX
             }
             catch (Exception e)
             {
-                // Errors are only written to the console; the caller receives whatever entries
-                // were added before the failure, possibly none.
+                // Errors are written to the console and passed on to the caller, so a partial
+                // dictionary is never returned as if it were complete.
                 Console.WriteLine(e.ToString());
-                return vendorIdsContractIds;
+                throw;
             }
         }
 
@@ -61,7 +61,7 @@ namespace ELTEMEX
             catch (Exception e)
             {
                 Console.WriteLine(e.ToString());
-                return vendorIdsContractIds;
+                throw;
             }
         }
         
@@ -88,7 +88,7 @@ namespace ELTEMEX
             catch (Exception e)
             {
                 Console.WriteLine(e.ToString());
-                return vendorIdsContractIds;
+                throw;
             }
         }
 
@@ -112,7 +112,7 @@ namespace ELTEMEX
                         foreach (var document in batch)
                         {
                             // AsString throws if a stored vendor_id is not a string; the catch
-                            // then returns an empty list and drops ids already read.
+                            // passes that on to the caller.
                             dbeIds.Add(document["_id"].AsString);
                         }
                     }
@@ -123,7 +123,7 @@ namespace ELTEMEX
             catch (Exception e)
             {
                 Console.WriteLine(e.ToString());
-                return new List<string>();
+                throw;
             }
         }
 
