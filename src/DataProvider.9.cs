@@ -139,7 +139,7 @@ namespace ELTEMEX
                     .Match(x => x.StartDate > minDate)
                     .Group(x => 1, g => new { id = g.Key, date = g.Min(c => c.StartDate) });
 
-                return firstContract != null ? firstContract.First().date : minDate;
+                return firstContract.FirstOrDefault()?.date ?? minDate;
             }
             catch (Exception e)
             {
