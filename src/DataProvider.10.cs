@@ -298,9 +298,9 @@ namespace ELTEMEX
             {
                 Dictionary<string, string> result = new Dictionary<string, string>();
                 IMongoCollection<ItemCode> collection = database.GetCollection<ItemCode>(ItemCode.CollectionName);
-                // Dictionary.Add throws on a repeated code. Because that exception is caught, two
-                // stored documents with the same code make the whole result empty.
-                collection.Aggregate().Project(x => new { x.Code, x.Description }).ForEachAsync(x => result.Add(x.Code, x.Description)).Wait();
+                // A code stored in more than one document keeps the description of the first one
+                // read.
+                collection.Aggregate().Project(x => new { x.Code, x.Description }).ForEachAsync(x => { if (!result.ContainsKey(x.Code)) result.Add(x.Code, x.Description); }).Wait();
                 return result;
             }
             catch (Exception ex)

@@ -26,9 +26,8 @@ namespace ELTEMEX
                     aggregate = aggregate.Match(x => x.Contracts.Any(c => contractIds.Contains(c.ContractId)));
                 }
 
-                // A repeated VendorId makes Add throw. The catch then returns only the entries
-                // added before that point, in the order they came from the server and unsorted.
-                aggregate.ForEachAsync(c => result.Add(c.VendorId, c)).Wait();
+                // A repeated VendorId keeps the first document read.
+                aggregate.ForEachAsync(c => { if (!result.ContainsKey(c.VendorId)) result.Add(c.VendorId, c); }).Wait();
 
                 if (result.Count > 0)
                 {
@@ -160,9 +159,8 @@ namespace ELTEMEX
                     aggregate = aggregate.Match(x => x.Contracts.Any(c => contractIds.Contains(c.ContractId)));
                 }
 
-                // As with contractors, a duplicate VendorId stops the load at that document and
-                // returns a partial, unsorted dictionary.
-                aggregate.ForEachAsync(c => result.Add(c.VendorId, c)).Wait();
+                // As with contractors, a repeated VendorId keeps the first document read.
+                aggregate.ForEachAsync(c => { if (!result.ContainsKey(c.VendorId)) result.Add(c.VendorId, c); }).Wait();
 
                 if (result.Count > 0)
                 {
