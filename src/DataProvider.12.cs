@@ -296,10 +296,9 @@ namespace ELTEMEX
                     {
                         foreach (var doc in cursor.Current)
                         {
-                            // Documents without a physical_state group under a null _id, and
-                            // AsString throws on it. The catch then returns only the states read
-                            // so far, largest counts first.
-                            result.Add(doc["_id"].AsString, doc["count"].AsInt32);
+                            // Documents without a physical_state group under a null _id, which
+                            // names no state and is left out.
+                            if (!doc["_id"].IsBsonNull) result.Add(doc["_id"].AsString, doc["count"].AsInt32);
                         }
                     }
                 }
@@ -323,8 +322,9 @@ namespace ELTEMEX
 
                 aggregate.Project(x => new {x.VendorID, x.BusinessName}).ForEachAsync(x =>
                 {
-                    // If a VendorID repeats, the last document read wins. A null VendorID makes
-                    // ContainsKey throw, which ends the load with a partial result.
+                    // If a VendorID repeats, the last document read wins. A vendor with no
+                    // VendorID has no key and is skipped.
+                    if (x.VendorID == null) return;
                     if (result.ContainsKey(x.VendorID)) result[x.VendorID] = x.BusinessName;
                     else result.Add(x.VendorID, x.BusinessName);
                 }).Wait();
