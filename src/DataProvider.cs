@@ -65,8 +65,8 @@ namespace ELTEMEX
             var contractIndicesCreateModel = new List<CreateIndexModel<Contract>>()
             {
                 new CreateIndexModel<Contract>(contractIndexKeysDefinition.Ascending(x => x.ContractId)),
-                new CreateIndexModel<Contract>(contractIndexKeysDefinition.Ascending("{categories.description: 1}")),
-                new CreateIndexModel<Contract>(contractIndexKeysDefinition.Ascending("{daily_dbe_amount.date: 1}")),
+                new CreateIndexModel<Contract>(contractIndexKeysDefinition.Ascending("categories.description")),
+                new CreateIndexModel<Contract>(contractIndexKeysDefinition.Ascending("daily_dbe_amount.date")),
                 new CreateIndexModel<Contract>(contractIndexKeysDefinition.Ascending(x => x.ProposalStatus)
                                                                  .Ascending(x => x.DbeCommitment)
                                                                  .Ascending(x => x.FundType)

@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using ELTEMEX;
 using ELTEMEX.Code.Data;
+using MongoDB.Driver;
 using Xunit;
 
 namespace DbeTracking.Tests
@@ -24,6 +27,15 @@ namespace DbeTracking.Tests
             Assert.Equal(ProposalStatus.AWARD, read.ProposalStatus);
             Assert.Equal(1500.5, read.TotalBidAmount);
             Assert.Equal(new DateTime(2019, 5, 1), read.AwardDate);
+        }
+
+        [Fact]
+        public void IndicesNameTheCategoryDescriptionAndDailyDbeDate()
+        {
+            var indexes = DataProvider.GetDatabase().GetCollection<Contract>(Contract.CollectionName).Indexes.List().ToList();
+            var keys = indexes.SelectMany(ix => ix["key"].AsBsonDocument.Names).ToList();
+            Assert.Contains("categories.description", keys);
+            Assert.Contains("daily_dbe_amount.date", keys);
         }
     }
 }
