@@ -305,7 +305,7 @@ namespace ELTEMEX
         }
 
         /// <summary>
-        /// Sums subcontract payment amounts whose paid date falls within the inclusive range,
+        /// Sums DBE subcontract payment amounts whose paid date falls within the inclusive range,
         /// across all matched contracts.
         /// </summary>
         static double GetTotalDbePaymentsResult(IMongoDatabase database,  DateTime startDate, DateTime endDate, System.Linq.Expressions.Expression<Func<Contract, bool>> match)
@@ -321,6 +321,7 @@ namespace ELTEMEX
                 .Match(match)
                 .Project(new BsonDocument("subcontracts", 1))
                 .Unwind("subcontracts")
+                .Match(new BsonDocument { { "subcontracts.dbe_type", true } })
                 .Unwind("subcontracts.subcontract_payment")
                 .Match(new BsonDocument { { "subcontracts.subcontract_payment.date_paid", new BsonDocument { { "$gte", startDate }, { "$lte", endDate } } } })
                 .Group(new BsonDocument { { "_id", 1 }, { "payment", new BsonDocument("$sum", "$subcontracts.subcontract_payment.money_amount") } })

@@ -15,13 +15,14 @@ namespace ELTEMEX {
         private static Dictionary<DateTime,double> GetDbePaymentsResult(IMongoDatabase database,DateTime startDate,DateTime endDate,List<BsonElement> match) {
             Dictionary<DateTime,double> result = new Dictionary<DateTime,double>();
             var collection = database.GetCollection<Contract>(Contract.CollectionName);
-            // Unwinding twice gives one document per payment of each subcontract; contracts with
-            // no subcontracts or no payments drop out. Payments on the same date are summed into
-            // one entry, sorted by date ascending.
+            // Unwinding twice gives one document per payment of each DBE subcontract; contracts
+            // with no DBE subcontracts or no payments drop out. Payments on the same date are
+            // summed into one entry, sorted by date ascending.
             var aggregate = collection.Aggregate()
                 .Match(new BsonDocument(match))
                 .Project(new BsonDocument("subcontracts",1))
                 .Unwind<BsonDocument>("subcontracts")
+                .Match(new BsonDocument("subcontracts.dbe_type",true))
                 .Unwind<BsonDocument>("subcontracts.subcontract_payment")
                 .Match(new BsonDocument("subcontracts.subcontract_payment.date_paid",new BsonDocument {
                     {"$gte",startDate},

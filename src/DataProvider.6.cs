@@ -144,10 +144,10 @@ namespace ELTEMEX
             {
                 project.Add(field, 1);
             }
-            // Unlike the prime vendor query, there is no dbe_type match here, so every subcontract
-            // payment in the range is summed. Dates are used as given; the public callers
-            // normalise them first.
-            var projection = contracts.Aggregate().Match(new BsonDocument(Contract.ActiveContractsFilter)).Project(new BsonDocument(project)).Unwind("subcontracts").Unwind("subcontracts.subcontract_payment").Match(new BsonDocument() { { "subcontracts.subcontract_payment.date_paid", new BsonDocument() { { "$gte", startDate }, { "$lte", endDate } } } })
+            // As in the prime vendor query, only DBE subcontracts are kept, so every DBE
+            // subcontract payment in the range is summed. Dates are used as given; the public
+            // callers normalise them first.
+            var projection = contracts.Aggregate().Match(new BsonDocument(Contract.ActiveContractsFilter)).Project(new BsonDocument(project)).Unwind("subcontracts").Match(new BsonDocument() { { "subcontracts.dbe_type", true } }).Unwind("subcontracts.subcontract_payment").Match(new BsonDocument() { { "subcontracts.subcontract_payment.date_paid", new BsonDocument() { { "$gte", startDate }, { "$lte", endDate } } } })
                     .Group(new BsonDocument()
                     {
                             {"_id", "$" + field },

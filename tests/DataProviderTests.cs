@@ -37,5 +37,22 @@ namespace DbeTracking.Tests
             Assert.Contains("categories.description", keys);
             Assert.Contains("daily_dbe_amount.date", keys);
         }
+
+        /// <summary>The sample plus a non-DBE subcontract S3001 on 170101 paid 7,000 on 2017-05-20: no part of a DBE total.</summary>
+        [Fact]
+        public void NonDbeSubcontractPaymentsStayOutOfDbeTotals()
+        {
+            var db = ImportData.Load();
+            Contract contract = DataProvider.GetContract(db, 170101);
+            contract.Subcontracts.Add(new Subcontract { VendorId = "S3001", DbeType = false, SubcontractPayment = new List<SubcontractPayment> {
+                new SubcontractPayment { DatePaid = new DateTime(2017, 5, 20), MoneyAmount = 7000 } } });
+            Assert.Equal(1, DataProvider.UpdateSubcontractOfContract(db, contract));
+
+            DateTime from = new DateTime(2017, 1, 1), to = new DateTime(2018, 12, 31);
+            var counties = DataProvider.GetCountiesByDbePayments(db, from, to);
+            Assert.Equal("OKLAHOMA=15000; TULSA=30000 / 30000 / 30000", string.Join("; ", counties.OrderBy(c => c.Key).Select(c => c.Key + "=" + c.Value))
+                + " / " + DataProvider.GetDbePayments(db, new List<int> { 170101 }, from, to).Values.Sum()
+                + " / " + DataProvider.GetTotalDbePaymentsPerContract(db, from, to, 170101));
+        }
     }
 }
