@@ -100,10 +100,12 @@ namespace ELTEMEX
                 // GetDbeItemPaymentPercentage; for example, 1000 paid at 0.25 adds 250 to that
                 // description's total.
                 Dictionary<int,double> contractDbeItemPercentage = contract.GetDbeItemPaymentPercentage();
-                // Unlike the overload that takes an item list, this one never filters by startDate
-                // or endDate, so every period of the contract is counted.
+                // Like the overload that takes an item list, only periods ending from startDate to
+                // endDate, both inclusive, are counted.
                 foreach (var itemPayment in contract.ItemPayments)
                 {
+                    if (itemPayment.PeriodEndDate < startDate || itemPayment.PeriodEndDate > endDate)
+                        continue;
                     foreach (var itemPaymentDetail in itemPayment.Payments)
                     {
                         // Items without a percentage entry are skipped, so only items listed in

@@ -54,5 +54,14 @@ namespace DbeTracking.Tests
                 + " / " + DataProvider.GetDbePayments(db, new List<int> { 170101 }, from, to).Values.Sum()
                 + " / " + DataProvider.GetTotalDbePaymentsPerContract(db, from, to, 170101));
         }
+
+        /// <summary>170101's only item payment (22,000) is for the period ending 2017-04-30.</summary>
+        [Fact]
+        public void ItemPaymentsByDescriptionKeepToThePeriod()
+        {
+            var db = ImportData.Load();
+            Assert.Equal(22000, DataProvider.GetContractItemsByDbePayments(db, new DateTime(2017, 1, 1), new DateTime(2017, 12, 31), 170101)["UNCLASSIFIED EXCAVATION"]);
+            Assert.Empty(DataProvider.GetContractItemsByDbePayments(db, new DateTime(2018, 1, 1), new DateTime(2018, 12, 31), 170101));
+        }
     }
 }
