@@ -56,7 +56,7 @@ namespace ELTEMEX
                     .SortByDescending(x => x.AwardDate)
                     .ForEachAsync(x => {
                         // Add throws on a repeated ContractId; that exception, like any database
-                        // error, is caught below and the entries added so far are still returned.
+                        // error, is passed on to the caller.
                         dictionary.Add(x.ContractId, new Contract
                         {
                             ContractId = x.ContractId,
@@ -83,9 +83,10 @@ namespace ELTEMEX
             }
             catch (Exception ex)
             {
-                // Errors are only written to the console, so a failed query looks the same to the
-                // caller as a partial or empty result.
+                // Errors are written to the console and passed on, so a failed query never looks
+                // like a partial or empty result.
                 Console.WriteLine(ex.ToString());
+                throw;
             }
 
             return dictionary;
@@ -116,7 +117,7 @@ namespace ELTEMEX
             if (projectedResult != null)
             {
                 // AsDouble throws if the summed field is not stored as a double; the public
-                // callers catch that and report zero.
+                // callers pass that on.
                 return projectedResult["amount"].AsDouble;
             }
 
@@ -142,10 +143,10 @@ namespace ELTEMEX
             }
             catch (Exception ex)
             {
-                // Every public total returns zero on any exception, which cannot be told apart
-                // from a real zero sum.
+                // Every public total passes any exception on, so a failure is never read as a
+                // real zero sum.
                 Console.WriteLine(ex.ToString());
-                return 0;
+                throw;
             }
         }
 
@@ -163,7 +164,7 @@ namespace ELTEMEX
             catch (Exception ex)
             {
                 Console.WriteLine(ex.ToString());
-                return 0;
+                throw;
             }
         }
 
@@ -183,7 +184,7 @@ namespace ELTEMEX
             catch (Exception ex)
             {
                 Console.WriteLine(ex.ToString());
-                return 0;
+                throw;
             }
         }
 
@@ -208,7 +209,7 @@ namespace ELTEMEX
             catch (Exception ex)
             {
                 Console.WriteLine(ex.ToString());
-                return 0;
+                throw;
             }
         }
 
@@ -226,7 +227,7 @@ namespace ELTEMEX
             catch (Exception ex)
             {
                 Console.WriteLine(ex.ToString());
-                return 0;
+                throw;
             }
         }
 
@@ -244,7 +245,7 @@ namespace ELTEMEX
             catch (Exception ex)
             {
                 Console.WriteLine(ex.ToString());
-                return 0;
+                throw;
             }
         }
 
@@ -262,7 +263,7 @@ namespace ELTEMEX
             catch (Exception ex)
             {
                 Console.WriteLine(ex.ToString());
-                return 0;
+                throw;
             }
         }
 
@@ -280,7 +281,7 @@ namespace ELTEMEX
             catch (Exception ex)
             {
                 Console.WriteLine(ex.ToString());
-                return 0;
+                throw;
             }
         }
 
@@ -291,8 +292,8 @@ namespace ELTEMEX
                 startDate = DateTime.SpecifyKind(startDate.Date, DateTimeKind.Utc);
                 endDate = DateTime.SpecifyKind(endDate.Date, DateTimeKind.Utc);
 
-                // A null list makes building the filter fail and the method returns zero; an empty
-                // list matches no contract and also gives zero.
+                // A null list makes building the filter fail and the method throws; an empty
+                // list matches no contract and gives zero.
                 System.Linq.Expressions.Expression<Func<Contract, bool>> match = x => contractIds.Contains(x.ContractId);
 
                 return GetTotalDbeAmountResult(database, startDate, endDate, match);
@@ -300,7 +301,7 @@ namespace ELTEMEX
             catch (Exception ex)
             {
                 Console.WriteLine(ex.ToString());
-                return 0;
+                throw;
             }
         }
 
