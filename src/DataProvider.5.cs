@@ -40,7 +40,7 @@ namespace ELTEMEX {
                     foreach(BsonDocument document in batch) {
                         // Keys are unique because the group above is keyed on the date, so Add
                         // cannot throw for a duplicate. AsDouble throws if the sum is stored as
-                        // another numeric type, and the callers then return an empty result.
+                        // another numeric type, and the callers pass that on.
                         result.Add(document["_id"].ToUniversalTime(),document["payment"].AsDouble);
                     }
                 }
@@ -67,7 +67,7 @@ namespace ELTEMEX {
                 return DataProvider.GetDbePaymentsResult(database,startDate,endDate,match);
             } catch(Exception e) {
                 Console.WriteLine(e.ToString());
-                return new Dictionary<DateTime,double>();
+                throw;
             }
         }
         /// <summary>
@@ -87,7 +87,7 @@ namespace ELTEMEX {
                 return DataProvider.GetDbePaymentsResult(database,startDate,endDate,match);
             } catch(Exception e) {
                 Console.WriteLine(e.ToString());
-                return new Dictionary<DateTime,double>();
+                throw;
             }
         }
         /// <summary>
@@ -102,7 +102,7 @@ namespace ELTEMEX {
                 return DataProvider.GetTotalDbePaymentsResult(database,startDate,endDate,filter);
             } catch(Exception e) {
                Console.WriteLine(e.ToString());
-                return 0.0;
+                throw;
             }
         }
 
@@ -110,7 +110,7 @@ namespace ELTEMEX {
         public static double GetTotalDbePaymentsPerContract(IMongoDatabase database,DateTime startDate,DateTime endDate,List<int> contractIds,
                  ContractStatusFilter statusFilter=ContractStatusFilter.All) {
             // Total for all contracts whose id is in the list; any exception, including a failing
-            // query, gives 0.0, so zero does not tell "no payments" from "error".
+            // query, is passed on, so zero always means "no payments".
             try {
                 startDate = DateTime.SpecifyKind(startDate.Date,DateTimeKind.Utc);
                 endDate = DateTime.SpecifyKind(endDate.Date,DateTimeKind.Utc);
@@ -118,7 +118,7 @@ namespace ELTEMEX {
                 return DataProvider.GetTotalDbePaymentsResult(database,startDate,endDate,filter);
             } catch(Exception e) {
                 Console.WriteLine(e.ToString());
-                return 0.0;
+                throw;
             }
         }
 
@@ -238,13 +238,13 @@ namespace ELTEMEX {
                     .Project(x=> new { ContractId=x.ContractId,County=x.County});
                 // Wait blocks the caller until the cursor is drained; the callback runs once per
                 // contract and contract ids are assumed unique, since a repeat would make Add
-                // throw and leave a partial result.
+                // throw.
                 aggregate.ForEachAsync(x => result.Add(x.ContractId,x.County)).Wait();
                                 
                 return result;
             } catch(Exception e) {
                 Console.WriteLine(e.ToString());
-                return result;
+                throw;
             }            
         }
 
@@ -255,8 +255,7 @@ namespace ELTEMEX {
         /// <param name="endDate">Inclusive</param>
         /// <returns> A dictionary whose key is the county and whose value is a dictionary in which the key is the Date of the payment and the value the amount of payment  </returns>
         public static Dictionary<string,Dictionary<DateTime,double>> GetDbePaymentsForDbeVendorPerCounty(IMongoDatabase database,DateTime startDate,DateTime endDate,string vendorId) {
-            // Counties found before an exception stays in the returned dictionary, so a failure
-            // part way through can yield a partial result rather than an empty one.
+            // An exception part way through is passed on, so a partial result is never returned.
             Dictionary<string,Dictionary<DateTime,double>> result = new Dictionary<string,Dictionary<DateTime,double>>();
             try {
                 startDate = DateTime.SpecifyKind(startDate.Date,DateTimeKind.Utc);
@@ -321,7 +320,7 @@ namespace ELTEMEX {
                 return result;
             }catch(Exception e) {
                 Console.WriteLine(e.ToString());
-                return result;
+                throw;
             }
         }
 

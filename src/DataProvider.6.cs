@@ -67,8 +67,7 @@ namespace ELTEMEX
                             foreach (var item in primeVendor["contracts"].AsBsonArray)
                             {
                                 // AsInt32 throws if a contract_id is stored with another BSON
-                                // type. The catch below then returns whatever was collected up to
-                                // that point.
+                                // type. The catch below passes that on.
                                 contractIds.Add(item["contract"].AsInt32);
                             }
                             // AsDouble requires that the summed money_amount values come back as
@@ -84,10 +83,10 @@ namespace ELTEMEX
             }
             catch (Exception e)
             {
-                // Any failure is only written to the console, and the caller gets a partial or
-                // empty dictionary, never an exception.
+                // Any failure is written to the console and passed on, so the caller never gets a
+                // partial or empty dictionary in its place.
                 Console.WriteLine(e.ToString());
-                return result;
+                throw;
             }
         }
 
@@ -311,7 +310,7 @@ namespace ELTEMEX
             catch (Exception e)
             {
                 Console.WriteLine(e.ToString());
-                return result;
+                throw;
             }
         }
 

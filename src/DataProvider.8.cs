@@ -20,7 +20,7 @@ namespace ELTEMEX
             {
                 // Matches the given contract ID, the active-contract filter conditions, and the
                 // statuses that the filter allows. The result lists the ID once for each matching
-                // record, and is empty if none match or the query fails.
+                // record, and is empty if none match; a failed query is passed on.
                 List<BsonElement> conditions = new List<BsonElement>() { new BsonElement("contract_id", contractId) };
                 conditions.AddRange(Contract.ActiveContractsFilter);
                 conditions.Add(new BsonElement("contract_status", new BsonDocument("$in", new BsonArray(statusFilter.toContractStatus()))));
@@ -36,9 +36,10 @@ namespace ELTEMEX
             }
             catch (Exception e)
             {
-                // Errors are only written to the console, so callers cannot tell a failure from an
-                // empty result.
+                // Errors are written to the console and passed on, so callers never mistake a
+                // failure for an empty result.
                 Console.WriteLine(e.ToString());
+                throw;
             }
 
             return result;
@@ -75,7 +76,7 @@ namespace ELTEMEX
                         foreach (var c in categories)
                         {
                             // _id must be an int32 and desc a string. Any other BSON type throws,
-                            // and the catch then returns the entries collected so far.
+                            // and the catch passes that on.
                             result.Add(c["_id"].AsInt32.ToString() + " - " + c["desc"].AsString);
                         }
                         
@@ -90,7 +91,7 @@ namespace ELTEMEX
             catch (Exception e)
             {
                 Console.WriteLine(e.ToString());
-                return result;
+                throw;
             }
 
         }

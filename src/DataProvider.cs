@@ -162,9 +162,8 @@ namespace ELTEMEX
             catch (Exception ex)
             {
                 Console.WriteLine(ex.ToString());
-                // Errors are reported as false, the same as "not found", so callers cannot tell
-                // the two apart.
-                return false;
+                // Errors are passed on to the caller, so they are not mistaken for "not found".
+                throw;
             }
         }
 
@@ -270,14 +269,14 @@ namespace ELTEMEX
             {
                 var collection = database.GetCollection<Contract>(Contract.CollectionName);
                 // Contains becomes an $in query. An empty list matches nothing and yields an empty
-                // list. An error also yields an empty list, so callers cannot tell a failure from
-                // no matches.
+                // list. An error is passed on to the caller.
                 var result = collection.Find(x => contractIds.Contains(x.ContractId)).ToList();
                 contracts = result;
             }
             catch(Exception ex)
             {
                 Console.WriteLine(ex.ToString());
+                throw;
             }
             return contracts;
         }

@@ -69,9 +69,10 @@ namespace ELTEMEX
             }
             catch (Exception e)
             {
-                // Any failure is written to the console and whatever was gathered before it is
-                // returned, so callers cannot tell a partial result from a complete one.
+                // Any failure is written to the console and passed on, so callers never get a
+                // partial result in place of a complete one.
                 Console.WriteLine(e.ToString());
+                throw;
             }
             return charts;
         }
