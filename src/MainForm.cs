@@ -135,7 +135,18 @@ namespace ELTEMEX
         private void BindWarnings()
         {
             //find missing fields
-            _missingFields = AnalysisHelper.GetConctractMissingFields(_database);
+            // This runs on the UI thread, outside the loader's job, so a failed read is shown here
+            // and the warning is left as it was.
+            try
+            {
+                _missingFields = AnalysisHelper.GetConctractMissingFields(_database);
+            }
+            catch (Exception exc)
+            {
+                Console.WriteLine(exc.ToString());
+                MessageBox.Show("Error: " + exc.GetBaseException().Message);
+                return;
+            }
             // This counts entries, one per contract id with missing fields, not the number of
             // fields that are missing.
             long missingFieldsCount = _missingFields.Count;
