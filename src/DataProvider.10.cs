@@ -2,6 +2,7 @@ using ELTEMEX.Code;
 using ELTEMEX.Code.Data;
 using MongoDB.Bson;
 using MongoDB.Driver;
+using MongoDB.Driver.Linq;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -221,10 +222,10 @@ namespace ELTEMEX
             try
             {
                 IMongoCollection<ELTEMEX.Code.Data.Contract> collection = database.GetCollection<ELTEMEX.Code.Data.Contract>(ELTEMEX.Code.Data.Contract.CollectionName);
-                // Index -1 maps to the driver's all-positional operator, so every subcontract
+                // AllElements maps to the all-positional operator $[], so every subcontract
                 // inside every contract has its payments and paid total cleared. The subcontracts
                 // themselves are kept.
-                var result = collection.UpdateMany(MongoDB.Driver.Builders<ELTEMEX.Code.Data.Contract>.Filter.Empty, MongoDB.Driver.Builders<ELTEMEX.Code.Data.Contract>.Update.Set(c => c.Subcontracts[-1].SubcontractPayment, new List<Code.Data.SubcontractPayment>()).Set(c => c.Subcontracts[-1].TotalPaid, 0).Set(c => c.TotalSubcontractPayments, 0));
+                var result = collection.UpdateMany(MongoDB.Driver.Builders<ELTEMEX.Code.Data.Contract>.Filter.Empty, MongoDB.Driver.Builders<ELTEMEX.Code.Data.Contract>.Update.Set(c => c.Subcontracts.AllElements().SubcontractPayment, new List<Code.Data.SubcontractPayment>()).Set(c => c.Subcontracts.AllElements().TotalPaid, 0).Set(c => c.TotalSubcontractPayments, 0));
                 return true;
             }
             catch (Exception ex)
