@@ -138,8 +138,8 @@ namespace ELTEMEX
         {
             try
             {
-                IMongoCollection<ELTEMEX.Code.Data.Contract> collection = database.GetCollection<ELTEMEX.Code.Data.Contract>(ELTEMEX.Code.Data.Contract.CollectionName);
-                var result = collection.UpdateMany(MongoDB.Driver.Builders<ELTEMEX.Code.Data.Contract>.Filter.Empty, MongoDB.Driver.Builders<ELTEMEX.Code.Data.Contract>.Update.Set(c => c.Subcontracts, new List<Code.Data.Subcontract>()).Set(c => c.TotalSubcontractPayments, 0));
+                IMongoCollection<Contract> collection = database.GetCollection<Contract>(Contract.CollectionName);
+                var result = collection.UpdateMany(Builders<Contract>.Filter.Empty, Builders<Contract>.Update.Set(c => c.Subcontracts, new List<Subcontract>()).Set(c => c.TotalSubcontractPayments, 0));
                 return true;
             }
             catch (Exception ex)
@@ -155,8 +155,8 @@ namespace ELTEMEX
         {
             try
             {
-                IMongoCollection<ELTEMEX.Code.Data.Contract> collection = database.GetCollection<ELTEMEX.Code.Data.Contract>(ELTEMEX.Code.Data.Contract.CollectionName);
-                var result = collection.UpdateMany(MongoDB.Driver.Builders<ELTEMEX.Code.Data.Contract>.Filter.Empty, MongoDB.Driver.Builders<ELTEMEX.Code.Data.Contract>.Update.Set(c => c.Categories, new List<Code.Data.Category>()));
+                IMongoCollection<Contract> collection = database.GetCollection<Contract>(Contract.CollectionName);
+                var result = collection.UpdateMany(Builders<Contract>.Filter.Empty, Builders<Contract>.Update.Set(c => c.Categories, new List<Category>()));
                 return true;
             }
             catch (Exception ex)
@@ -172,8 +172,8 @@ namespace ELTEMEX
         {
             try
             {
-                IMongoCollection<ELTEMEX.Code.Data.Contract> collection = database.GetCollection<ELTEMEX.Code.Data.Contract>(ELTEMEX.Code.Data.Contract.CollectionName);
-                var result = collection.UpdateMany(MongoDB.Driver.Builders<ELTEMEX.Code.Data.Contract>.Filter.Empty, MongoDB.Driver.Builders<ELTEMEX.Code.Data.Contract>.Update.Set(c => c.Items, new List<Code.Data.Item>()));
+                IMongoCollection<Contract> collection = database.GetCollection<Contract>(Contract.CollectionName);
+                var result = collection.UpdateMany(Builders<Contract>.Filter.Empty, Builders<Contract>.Update.Set(c => c.Items, new List<Item>()));
                 return true;
             }
             catch (Exception ex)
@@ -190,8 +190,8 @@ namespace ELTEMEX
         {
             try
             {
-                IMongoCollection<ELTEMEX.Code.Data.Contract> collection = database.GetCollection<ELTEMEX.Code.Data.Contract>(ELTEMEX.Code.Data.Contract.CollectionName);
-                var result = collection.UpdateMany(MongoDB.Driver.Builders<ELTEMEX.Code.Data.Contract>.Filter.Empty, MongoDB.Driver.Builders<ELTEMEX.Code.Data.Contract>.Update.Set(c => c.PrimePayments, new List<Code.Data.PrimePayment>()).Set(c => c.TotalPrimePayments, 0));
+                IMongoCollection<Contract> collection = database.GetCollection<Contract>(Contract.CollectionName);
+                var result = collection.UpdateMany(Builders<Contract>.Filter.Empty, Builders<Contract>.Update.Set(c => c.PrimePayments, new List<PrimePayment>()).Set(c => c.TotalPrimePayments, 0));
                 return true;
             }
             catch (Exception ex)
@@ -207,8 +207,8 @@ namespace ELTEMEX
         {
             try
             {
-                IMongoCollection<ELTEMEX.Code.Data.Contract> collection = database.GetCollection<ELTEMEX.Code.Data.Contract>(ELTEMEX.Code.Data.Contract.CollectionName);
-                var result = collection.UpdateMany(MongoDB.Driver.Builders<ELTEMEX.Code.Data.Contract>.Filter.Empty, MongoDB.Driver.Builders<ELTEMEX.Code.Data.Contract>.Update.Set(c => c.ItemPayments, new List<Code.Data.ItemPayment>()).Set(c => c.TotalItemPayments, 0));
+                IMongoCollection<Contract> collection = database.GetCollection<Contract>(Contract.CollectionName);
+                var result = collection.UpdateMany(Builders<Contract>.Filter.Empty, Builders<Contract>.Update.Set(c => c.ItemPayments, new List<ItemPayment>()).Set(c => c.TotalItemPayments, 0));
                 return true;
             }
             catch (Exception ex)
@@ -221,11 +221,11 @@ namespace ELTEMEX
         {
             try
             {
-                IMongoCollection<ELTEMEX.Code.Data.Contract> collection = database.GetCollection<ELTEMEX.Code.Data.Contract>(ELTEMEX.Code.Data.Contract.CollectionName);
+                IMongoCollection<Contract> collection = database.GetCollection<Contract>(Contract.CollectionName);
                 // AllElements maps to the all-positional operator $[], so every subcontract
                 // inside every contract has its payments and paid total cleared. The subcontracts
                 // themselves are kept.
-                var result = collection.UpdateMany(MongoDB.Driver.Builders<ELTEMEX.Code.Data.Contract>.Filter.Empty, MongoDB.Driver.Builders<ELTEMEX.Code.Data.Contract>.Update.Set(c => c.Subcontracts.AllElements().SubcontractPayment, new List<Code.Data.SubcontractPayment>()).Set(c => c.Subcontracts.AllElements().TotalPaid, 0).Set(c => c.TotalSubcontractPayments, 0));
+                var result = collection.UpdateMany(Builders<Contract>.Filter.Empty, Builders<Contract>.Update.Set(c => c.Subcontracts.AllElements().SubcontractPayment, new List<SubcontractPayment>()).Set(c => c.Subcontracts.AllElements().TotalPaid, 0).Set(c => c.TotalSubcontractPayments, 0));
                 return true;
             }
             catch (Exception ex)
@@ -273,8 +273,8 @@ namespace ELTEMEX
                     // The filter matches on Code and does not insert, so item codes that are not
                     // already stored are skipped and lower the matched count.
                     updateList.Add(new UpdateOneModel<ItemCode>(
-                      MongoDB.Driver.Builders<ItemCode>.Filter.Eq(p => p.Code, itemCode),
-                      MongoDB.Driver.Builders<ItemCode>.Update.Set(c => c.Payments, payments[itemCode]
+                      Builders<ItemCode>.Filter.Eq(p => p.Code, itemCode),
+                      Builders<ItemCode>.Update.Set(c => c.Payments, payments[itemCode]
                         ).Set(c => c.TotalDbePayments, payments[itemCode].Where(p => p.DbeType).Sum(p => p.PaidAmount)
                         ).Set(c => c.TotalPayments, payments[itemCode].Sum(p => p.PaidAmount))
                       ));

@@ -221,14 +221,14 @@ namespace ELTEMEX
             try
             {
                 var col = database.GetCollection<DbeVendor>(DbeVendor.CollectionName);
-                var data = col
+                var vendorIds = col
                     .Find(Builders<DbeVendor>.Filter.Empty)
                     .Project(v => v.VendorID)
                     .ToList();
                 // Vendors with no VendorID are dropped, so this can return fewer entries than
                 // GetNumberOfDbeVendors reports.
-                data.RemoveAll(v => string.IsNullOrEmpty(v));
-                return data;
+                vendorIds.RemoveAll(v => string.IsNullOrEmpty(v));
+                return vendorIds;
             }
             catch (Exception ex)
             {

@@ -81,14 +81,14 @@ namespace ELTEMEX
         /// </summary>
         public static Dictionary<string, Subcontract> GetSubcontractInfoOfContract( IMongoDatabase database, int contractId)
         {
-            Dictionary<string, Subcontract> uniqueSubcontractVendorIds = new Dictionary<string, Subcontract>();
+            Dictionary<string, Subcontract> subcontractsByVendorId = new Dictionary<string, Subcontract>();
             try
             {
                 IMongoCollection<Contract> collection = database.GetCollection<Contract>(Contract.CollectionName);
-                var subcontractVendorIdsOptions = collection.Aggregate()
-                                                            .Match(x => x.ContractId == contractId)
-                                                            .Project(x => new { x.Subcontracts });
-                using (var cursor = subcontractVendorIdsOptions.ToCursor())
+                var subcontractsQuery = collection.Aggregate()
+                                                  .Match(x => x.ContractId == contractId)
+                                                  .Project(x => new { x.Subcontracts });
+                using (var cursor = subcontractsQuery.ToCursor())
                 {
                     while (cursor.MoveNext())
                     {
@@ -97,9 +97,9 @@ namespace ELTEMEX
                         {
                             foreach (Subcontract subcontract in item.Subcontracts)
                             {
-                                if (!uniqueSubcontractVendorIds.ContainsKey(subcontract.VendorId))
+                                if (!subcontractsByVendorId.ContainsKey(subcontract.VendorId))
                                 {
-                                    uniqueSubcontractVendorIds.Add(subcontract.VendorId, new Subcontract
+                                    subcontractsByVendorId.Add(subcontract.VendorId, new Subcontract
                                     {
                                         VendorId = subcontract.VendorId,
                                         SubcontractNumber = subcontract.SubcontractNumber,
@@ -114,12 +114,12 @@ namespace ELTEMEX
                 }
                 // An empty dictionary means no match or no subcontracts, and the exception path
                 // returns whatever had been gathered before the failure.
-                return uniqueSubcontractVendorIds;
+                return subcontractsByVendorId;
             }
             catch (Exception e)
             {
                 Console.WriteLine(e);
-                return uniqueSubcontractVendorIds;
+                return subcontractsByVendorId;
             }
         }
 

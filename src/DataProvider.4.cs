@@ -17,7 +17,7 @@ namespace ELTEMEX
         /// </summary>
         public static Dictionary<int, Contract> GetContractsSummary(IMongoDatabase database, List<int> contractIds = null)
         {
-            var dictionary = new Dictionary<int, Contract>();
+            var contractsById = new Dictionary<int, Contract>();
 
             try
             {
@@ -57,7 +57,7 @@ namespace ELTEMEX
                     .ForEachAsync(x => {
                         // Add throws on a repeated ContractId; that exception, like any database
                         // error, is passed on to the caller.
-                        dictionary.Add(x.ContractId, new Contract
+                        contractsById.Add(x.ContractId, new Contract
                         {
                             ContractId = x.ContractId,
                             VendorId = x.VendorId,
@@ -89,7 +89,7 @@ namespace ELTEMEX
                 throw;
             }
 
-            return dictionary;
+            return contractsById;
         }
 
         /// <summary>

@@ -52,19 +52,19 @@ namespace ELTEMEX
                         { "contracts", new BsonDocument { {"$push", new BsonDocument { { "contract","$_id.contract_id" } } }  } },
                         { "payments", new BsonDocument(){ { "$sum", "$payment_per_contract"} } }
                     });
-                using (IAsyncCursor<BsonDocument> primeVendorPaymentsCursor = projection.ToCursor())
+                using (IAsyncCursor<BsonDocument> dbeVendorPaymentsCursor = projection.ToCursor())
                 {
-                    while (primeVendorPaymentsCursor.MoveNext())
+                    while (dbeVendorPaymentsCursor.MoveNext())
                     {
-                        IEnumerable<BsonDocument> batch = primeVendorPaymentsCursor.Current;
-                        foreach (BsonDocument primeVendor in batch)
+                        IEnumerable<BsonDocument> batch = dbeVendorPaymentsCursor.Current;
+                        foreach (BsonDocument dbeVendor in batch)
                         {
                             // The key is the DBE subcontractor's vendor id, not the prime
                             // vendor's, because the outer group runs on "$_id.vendor_id", taken
                             // from the subcontract.
-                            string key = primeVendor["_id"].AsString;
+                            string key = dbeVendor["_id"].AsString;
                             List<int> contractIds = new List<int>();
-                            foreach (var item in primeVendor["contracts"].AsBsonArray)
+                            foreach (var item in dbeVendor["contracts"].AsBsonArray)
                             {
                                 // AsInt32 throws if a contract_id is stored with another BSON
                                 // type. The catch below passes that on.
@@ -72,10 +72,10 @@ namespace ELTEMEX
                             }
                             // AsDouble requires that the summed money_amount values come back as
                             // doubles. Integer or decimal sums would throw here.
-                            double value = primeVendor["payments"].AsDouble;
+                            double totalPayment = dbeVendor["payments"].AsDouble;
                             // Distinct is a second guard on the count. The first grouping already
                             // gives one entry per vendor and contract pair.
-                            result.Add(key, new Tuple<int, double>(contractIds.Distinct().Count(), value));
+                            result.Add(key, new Tuple<int, double>(contractIds.Distinct().Count(), totalPayment));
                         }
                     }
                 }
@@ -98,9 +98,9 @@ namespace ELTEMEX
             Dictionary<string, Tuple<int, double>> result = new Dictionary<string, Tuple<int, double>>();
             // Contracts are taken with ContractStatusFilter.All, so the count includes inactive
             // contracts as well as active ones.
-            List<int> contracts = GetContractIdsOfDbeVendor(database, vendorId, ContractStatusFilter.All);
+            List<int> contractIds = GetContractIdsOfDbeVendor(database, vendorId, ContractStatusFilter.All);
             Dictionary<string, List<int>> contractTypeWithContracts = new Dictionary<string, List<int>>();
-            foreach (int id in contracts)
+            foreach (int id in contractIds)
             {
                 // Each contract goes to the first type whose list contains it, so a contract
                 // listed under two types is counted once. A contract listed under no type is
@@ -129,7 +129,7 @@ namespace ELTEMEX
         /// <summary>
         /// Method to calculate payments for an item: contractId, vendrId, etc
         /// </summary>
-        private static Dictionary<string, double> GetItemByDbePaymentsResult(IMongoDatabase database, DateTime startDate, DateTime endDate, string field)
+        private static Dictionary<string, double> GetDbePaymentsGroupedByField(IMongoDatabase database, DateTime startDate, DateTime endDate, string field)
         {
             Dictionary<string, double> result = new Dictionary<string, double>();
             Dictionary<string, object> project = new Dictionary<string, object>
@@ -180,7 +180,7 @@ namespace ELTEMEX
             {
                 startDate = DateTime.SpecifyKind(startDate.Date, DateTimeKind.Utc);
                 endDate = DateTime.SpecifyKind(endDate.Date, DateTimeKind.Utc);
-                return GetItemByDbePaymentsResult(database, startDate, endDate, "vendor_id");
+                return GetDbePaymentsGroupedByField(database, startDate, endDate, "vendor_id");
             }
             catch (Exception e)
             {
@@ -199,7 +199,7 @@ namespace ELTEMEX
             {
                 startDate = DateTime.SpecifyKind(startDate.Date, DateTimeKind.Utc);
                 endDate = DateTime.SpecifyKind(endDate.Date, DateTimeKind.Utc);
-                return GetItemByDbePaymentsResult(database, startDate, endDate, "subcontracts.vendor_id");
+                return GetDbePaymentsGroupedByField(database, startDate, endDate, "subcontracts.vendor_id");
             }
             catch (Exception e)
             {
@@ -324,7 +324,7 @@ namespace ELTEMEX
             {
                 startDate = DateTime.SpecifyKind(startDate.Date, DateTimeKind.Utc);
                 endDate = DateTime.SpecifyKind(endDate.Date, DateTimeKind.Utc);
-                return GetItemByDbePaymentsResult(database, startDate, endDate, "county");
+                return GetDbePaymentsGroupedByField(database, startDate, endDate, "county");
             }
             catch (Exception e)
             {
@@ -344,7 +344,7 @@ namespace ELTEMEX
                 startDate = DateTime.SpecifyKind(startDate.Date, DateTimeKind.Utc);
                 endDate = DateTime.SpecifyKind(endDate.Date, DateTimeKind.Utc);
 
-                return GetItemByDbePaymentsResult(database, startDate, endDate, "division");
+                return GetDbePaymentsGroupedByField(database, startDate, endDate, "division");
             }
             catch (Exception e)
             {
@@ -365,7 +365,7 @@ namespace ELTEMEX
             {
                 startDate = DateTime.SpecifyKind(startDate.Date, DateTimeKind.Utc);
                 endDate = DateTime.SpecifyKind(endDate.Date, DateTimeKind.Utc);
-                return GetItemByDbePaymentsResult(database, startDate, endDate, "contract_id");
+                return GetDbePaymentsGroupedByField(database, startDate, endDate, "contract_id");
             }
             catch (Exception e)
             {

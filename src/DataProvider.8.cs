@@ -57,7 +57,7 @@ namespace ELTEMEX
 
                 var collection = database.GetCollection<Contract>(Contract.CollectionName);
                 
-                var match = collection.Aggregate().Project(new BsonDocument("categories", 1)).Unwind("categories");
+                var unwindPipeline = collection.Aggregate().Project(new BsonDocument("categories", 1)).Unwind("categories");
                 List<BsonDocument> categories;
 
                 var group = new BsonDocument();
@@ -66,7 +66,7 @@ namespace ELTEMEX
                 group.Add("_id", "$categories.category_number");
                 group.Add("desc", new BsonDocument("$first", "$categories.description"));
                 
-                var aggregate = match.Group(group).Sort(new BsonDocument("_id", 1));
+                var aggregate = unwindPipeline.Group(group).Sort(new BsonDocument("_id", 1));
 
                 using (var cursor = aggregate.ToCursor())
                 {
@@ -106,14 +106,14 @@ namespace ELTEMEX
 
                 var collection = database.GetCollection<Contract>(Contract.CollectionName);
 
-                var match = collection.Aggregate().Project(new BsonDocument("categories", 1)).Unwind("categories");
-                int cat;
+                var unwindPipeline = collection.Aggregate().Project(new BsonDocument("categories", 1)).Unwind("categories");
+                int categoryGroup;
 
                 var group = new BsonDocument();
                 group.Add("_id", "$categories.category_number");
                 group.Add("desc", new BsonDocument("$first", "$categories.description"));
 
-                var aggregate = match.Group(group).Sort(new BsonDocument("_id", 1));
+                var aggregate = unwindPipeline.Group(group).Sort(new BsonDocument("_id", 1));
 
                 using (var cursor = aggregate.ToCursor())
                 {
@@ -124,11 +124,11 @@ namespace ELTEMEX
                         {
                             // The group number is the category number divided by 100 (for example
                             // 1234 gives 12). Numbers below 100 give 0 and are skipped.
-                            cat = c["_id"].AsInt32 / 100;
+                            categoryGroup = c["_id"].AsInt32 / 100;
                             // Each group takes the first word of the description of its lowest
                             // category number, because results arrive sorted by _id.
-                            if (cat != 0 && !result.ContainsKey(cat))
-                                result.Add(cat, (c["desc"].AsString.Split(' ')).First());
+                            if (categoryGroup != 0 && !result.ContainsKey(categoryGroup))
+                                result.Add(categoryGroup, (c["desc"].AsString.Split(' ')).First());
                         }
 
                     }

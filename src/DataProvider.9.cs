@@ -14,7 +14,7 @@ namespace ELTEMEX
         {
             // Returns every contract regardless of status, keyed by county and ordered by county
             // name.
-            Dictionary<string, List<int>> vendorIdsContractIds = new Dictionary<string, List<int>>();
+            Dictionary<string, List<int>> countiesContractIds = new Dictionary<string, List<int>>();
 
             try
             {
@@ -27,9 +27,9 @@ namespace ELTEMEX
                     {
                         County = g.Key,
                         ContractIds = g.Select(c => c.ContractId).ToList()
-                    }).SortBy(v => v.County).ForEachAsync(x => vendorIdsContractIds.Add(x.County, x.ContractIds)).Wait();
+                    }).SortBy(v => v.County).ForEachAsync(x => countiesContractIds.Add(x.County, x.ContractIds)).Wait();
 
-                return vendorIdsContractIds;
+                return countiesContractIds;
             }
             catch (Exception e)
             {
@@ -42,7 +42,7 @@ namespace ELTEMEX
 
         public static Dictionary<string, List<int>> GetCountiesAndContractIds(IMongoDatabase database)
         {
-            Dictionary<string, List<int>> vendorIdsContractIds = new Dictionary<string, List<int>>();
+            Dictionary<string, List<int>> countiesContractIds = new Dictionary<string, List<int>>();
 
             try
             {
@@ -54,9 +54,9 @@ namespace ELTEMEX
                     {
                         County = g.Key,
                         ContractIds = g.Select(c => c.ContractId).ToList()
-                    }).SortBy(v => v.County).ForEachAsync(x => vendorIdsContractIds.Add(x.County, x.ContractIds)).Wait();
+                    }).SortBy(v => v.County).ForEachAsync(x => countiesContractIds.Add(x.County, x.ContractIds)).Wait();
 
-                return vendorIdsContractIds;
+                return countiesContractIds;
             }
             catch (Exception e)
             {
@@ -135,11 +135,11 @@ namespace ELTEMEX
                 // whose start date was left at the default minimum.
                 DateTime minDate = DateTime.SpecifyKind(DateTime.MinValue, DateTimeKind.Utc);
                 var collection = database.GetCollection<Contract>(Contract.CollectionName);
-                var firstContract = collection.Aggregate()
+                var earliestStartDate = collection.Aggregate()
                     .Match(x => x.StartDate > minDate)
                     .Group(x => 1, g => new { id = g.Key, date = g.Min(c => c.StartDate) });
 
-                return firstContract.FirstOrDefault()?.date ?? minDate;
+                return earliestStartDate.FirstOrDefault()?.date ?? minDate;
             }
             catch (Exception e)
             {

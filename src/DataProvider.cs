@@ -270,8 +270,7 @@ namespace ELTEMEX
                 var collection = database.GetCollection<Contract>(Contract.CollectionName);
                 // Contains becomes an $in query. An empty list matches nothing and yields an empty
                 // list. An error is passed on to the caller.
-                var result = collection.Find(x => contractIds.Contains(x.ContractId)).ToList();
-                contracts = result;
+                contracts = collection.Find(x => contractIds.Contains(x.ContractId)).ToList();
             }
             catch(Exception ex)
             {
