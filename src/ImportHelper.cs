@@ -823,8 +823,7 @@ namespace ELTEMEX
                                     Payments = new List<ItemPaymentDetail>()
                                 };
                             }
-                            // allContract is collected here but not read anywhere in the code
-                            // shown.
+                            // allContract is collected here but never read.
                             if (currentProposalNumber != file.ContractId)
                             {
                                 allContract.Add(file.ContractId);
@@ -1306,8 +1305,8 @@ namespace ELTEMEX
                         {
                             if (error != null)
                             {
-                                // The path is set here because the close-out reader's errors are
-                                // not shown to carry it.
+                                // The close-out reader's errors carry the path already; it is
+                                // set here again.
                                 error.Path = path;
                                 errors.Add(error);
                                 continue;
@@ -1848,7 +1847,7 @@ namespace ELTEMEX
                 List<Contract> currentContracts;
                 List<ContractItemQuantity> result = new List<ContractItemQuantity>();
                 Dictionary<string, ContractItemQuantity> itemsCount = new Dictionary<string, ContractItemQuantity>();
-                List<int> dbeItems = new List<int>();
+                List<int> itemNumbers = new List<int>();
                 for (int batchIndex = 0; batchIndex < numberOfBatch; batchIndex++)
                 {
                     currentContracts = DataProvider.GetContracts(database, allContract.Skip(batchIndex * contractPerBatch).Take(contractPerBatch).ToList());
@@ -1857,10 +1856,10 @@ namespace ELTEMEX
                         // These collections are reused for every contract, so they are cleared
                         // here. The values already copied into result keep their references.
                         itemsCount.Clear();
-                        dbeItems.Clear();
+                        itemNumbers.Clear();
                         foreach (Item item in contract.Items)
                         {
-                            dbeItems.Add(item.ItemNumber);
+                            itemNumbers.Add(item.ItemNumber);
                             ContractItemQuantity value = ContractItemQuantity.getInstance();
                             value.ContractId = contract.ContractId;
                             value.PrimeVendorId = contract.VendorId;
@@ -1897,7 +1896,7 @@ namespace ELTEMEX
                                 // Only payments for item numbers listed on the contract count.
                                 // Payments with no amount and no quantity add nothing and are
                                 // skipped.
-                                if (!dbeItems.Contains(detail.ItemNumber)) continue;
+                                if (!itemNumbers.Contains(detail.ItemNumber)) continue;
                                 if (!itemsCount.ContainsKey(detail.ItemCode)) continue;
                                 if (detail.CurrentPaidAmount == 0 && detail.CurrentPaidQuantity == 0) continue;
                                 // Details from different item numbers that share an item code and

@@ -76,23 +76,23 @@ namespace ELTEMEX.Code.ExcelHelper
             // Text is checked before Value.ToString() so that an empty header cell returns false
             // instead of throwing on a null Value. The name match is exact and case-sensitive, and
             // surrounding spaces are not trimmed.
-            if (String.IsNullOrEmpty(Worksheet.Cells[1, 1].Text) || Worksheet.Cells[1, 1].Value.ToString() != FUND_INDICATOR_HEADER)
+            if (String.IsNullOrEmpty(Worksheet.Cells[1, FUND_INDICATOR_COL_NUMBER].Text) || Worksheet.Cells[1, FUND_INDICATOR_COL_NUMBER].Value.ToString() != FUND_INDICATOR_HEADER)
                 return false;
-            else if (String.IsNullOrEmpty(Worksheet.Cells[1, 2].Text) || Worksheet.Cells[1, 2].Value.ToString() != CONTRACT_ID_HEADER)
+            else if (String.IsNullOrEmpty(Worksheet.Cells[1, CONTRACT_ID_COL_NUMBER].Text) || Worksheet.Cells[1, CONTRACT_ID_COL_NUMBER].Value.ToString() != CONTRACT_ID_HEADER)
                 return false;
-            else if (String.IsNullOrEmpty(Worksheet.Cells[1, 3].Text) || Worksheet.Cells[1, 3].Value.ToString() != VENDOR_ID_HEADER)
+            else if (String.IsNullOrEmpty(Worksheet.Cells[1, VENDOR_ID_COL_NUMBER].Text) || Worksheet.Cells[1, VENDOR_ID_COL_NUMBER].Value.ToString() != VENDOR_ID_HEADER)
                 return false;
-            else if (String.IsNullOrEmpty(Worksheet.Cells[1, 4].Text) || Worksheet.Cells[1, 4].Value.ToString() != TOTAL_BID_AMOUNT_HEADER)
+            else if (String.IsNullOrEmpty(Worksheet.Cells[1, TOTAL_BID_AMOUNT_COL_NUMBER].Text) || Worksheet.Cells[1, TOTAL_BID_AMOUNT_COL_NUMBER].Value.ToString() != TOTAL_BID_AMOUNT_HEADER)
                 return false;
-            else if (String.IsNullOrEmpty(Worksheet.Cells[1, 5].Text) || Worksheet.Cells[1, 5].Value.ToString() != TOTAL_PAID_HEADER)
+            else if (String.IsNullOrEmpty(Worksheet.Cells[1, TOTAL_PAID_COL_NUMBER].Text) || Worksheet.Cells[1, TOTAL_PAID_COL_NUMBER].Value.ToString() != TOTAL_PAID_HEADER)
                 return false;
-            else if (String.IsNullOrEmpty(Worksheet.Cells[1, 6].Text) || Worksheet.Cells[1, 6].Value.ToString() != CLOSE_OUT_DATE_HEADER)
+            else if (String.IsNullOrEmpty(Worksheet.Cells[1, CLOSE_OUT_DATE_COL_NUMBER].Text) || Worksheet.Cells[1, CLOSE_OUT_DATE_COL_NUMBER].Value.ToString() != CLOSE_OUT_DATE_HEADER)
                 return false;
-            else if (String.IsNullOrEmpty(Worksheet.Cells[1, 7].Text) || Worksheet.Cells[1, 7].Value.ToString() != SUBCONTRACT_NUMBER_HEADER)
+            else if (String.IsNullOrEmpty(Worksheet.Cells[1, SUBCONTRACT_NUMBER_COL_NUMBER].Text) || Worksheet.Cells[1, SUBCONTRACT_NUMBER_COL_NUMBER].Value.ToString() != SUBCONTRACT_NUMBER_HEADER)
                 return false;
-            else if (String.IsNullOrEmpty(Worksheet.Cells[1, 8].Text) || Worksheet.Cells[1, 8].Value.ToString() != SUBCONTRACT_VENDOR_ID_HEADER)
+            else if (String.IsNullOrEmpty(Worksheet.Cells[1, SUBCONTRACT_VENDOR_ID_COL_NUMBER].Text) || Worksheet.Cells[1, SUBCONTRACT_VENDOR_ID_COL_NUMBER].Value.ToString() != SUBCONTRACT_VENDOR_ID_HEADER)
                 return false;
-            else if (String.IsNullOrEmpty(Worksheet.Cells[1, 9].Text) || Worksheet.Cells[1, 9].Value.ToString() != DBE_TYPE_HEADER)
+            else if (String.IsNullOrEmpty(Worksheet.Cells[1, DBE_TYPE_COL_NUMBER].Text) || Worksheet.Cells[1, DBE_TYPE_COL_NUMBER].Value.ToString() != DBE_TYPE_HEADER)
                 return false;
             else if (String.IsNullOrEmpty(Worksheet.Cells[1, SUBCONTRACT_PAYMENT_COL_NUMBER].Text) || Worksheet.Cells[1, SUBCONTRACT_PAYMENT_COL_NUMBER].Value.ToString() != SUBCONTRACT_PAYMENT_HEADER)
                 return false;
@@ -119,39 +119,39 @@ namespace ELTEMEX.Code.ExcelHelper
             // The end of data is detected on the contract id in column 2, not on column 1. Reading
             // stops at the first row whose contract id shows no text, so rows below a gap are
             // never read.
-            if (String.IsNullOrEmpty(Worksheet.Cells[CurrentRow, 2].Text))
+            if (String.IsNullOrEmpty(Worksheet.Cells[CurrentRow, CONTRACT_ID_COL_NUMBER].Text))
                 return false;
 
 
-            // bckInfo is set to each column's header just before that cell is parsed, so the error
-            // message names the column that failed.
-            String bckInfo = "";
+            // currentColHeader is set to each column's header just before that cell is parsed, so
+            // the error message names the column that failed.
+            String currentColHeader = "";
 
             try
             {
-                bckInfo = FUND_INDICATOR_HEADER;
-                this.FundIndicator = Worksheet.Cells[CurrentRow, 1].Value.ToString().Trim();
-                bckInfo = CONTRACT_ID_HEADER;
-                this.ContractId = Convert.ToInt32(Worksheet.Cells[CurrentRow, 2].Value);
-                bckInfo = VENDOR_ID_HEADER;
-                this.VendorId = Worksheet.Cells[CurrentRow, 3].Value.ToString().Trim();
-                bckInfo = TOTAL_BID_AMOUNT_HEADER;
-                this.TotalBidAmount = Convert.ToDouble(Worksheet.Cells[CurrentRow, 4].Value);
-                bckInfo = TOTAL_PAID_HEADER;
-                this.TotalPaid = Convert.ToDouble(Worksheet.Cells[CurrentRow, 5].Value);
-                bckInfo = CLOSE_OUT_DATE_HEADER;
+                currentColHeader = FUND_INDICATOR_HEADER;
+                this.FundIndicator = Worksheet.Cells[CurrentRow, FUND_INDICATOR_COL_NUMBER].Value.ToString().Trim();
+                currentColHeader = CONTRACT_ID_HEADER;
+                this.ContractId = Convert.ToInt32(Worksheet.Cells[CurrentRow, CONTRACT_ID_COL_NUMBER].Value);
+                currentColHeader = VENDOR_ID_HEADER;
+                this.VendorId = Worksheet.Cells[CurrentRow, VENDOR_ID_COL_NUMBER].Value.ToString().Trim();
+                currentColHeader = TOTAL_BID_AMOUNT_HEADER;
+                this.TotalBidAmount = Convert.ToDouble(Worksheet.Cells[CurrentRow, TOTAL_BID_AMOUNT_COL_NUMBER].Value);
+                currentColHeader = TOTAL_PAID_HEADER;
+                this.TotalPaid = Convert.ToDouble(Worksheet.Cells[CurrentRow, TOTAL_PAID_COL_NUMBER].Value);
+                currentColHeader = CLOSE_OUT_DATE_HEADER;
                 // Expects exactly eight digits, year then month then day, in the invariant
                 // culture. Any other length or separator throws.
-                this.CloseOutDate = DateTime.ParseExact(Worksheet.Cells[CurrentRow, 6].Value.ToString().Trim(), "yyyyMMdd", CultureInfo.InvariantCulture);
-                bckInfo = SUBCONTRACT_NUMBER_HEADER;
-                this.SubcontractNumber = Convert.ToInt32(Worksheet.Cells[CurrentRow, 7].Value);
-                bckInfo = SUBCONTRACT_VENDOR_ID_HEADER;
-                this.SubcontractVendorId = Worksheet.Cells[CurrentRow, 8].Value.ToString().Trim();
-                bckInfo = DBE_TYPE_HEADER;
+                this.CloseOutDate = DateTime.ParseExact(Worksheet.Cells[CurrentRow, CLOSE_OUT_DATE_COL_NUMBER].Value.ToString().Trim(), "yyyyMMdd", CultureInfo.InvariantCulture);
+                currentColHeader = SUBCONTRACT_NUMBER_HEADER;
+                this.SubcontractNumber = Convert.ToInt32(Worksheet.Cells[CurrentRow, SUBCONTRACT_NUMBER_COL_NUMBER].Value);
+                currentColHeader = SUBCONTRACT_VENDOR_ID_HEADER;
+                this.SubcontractVendorId = Worksheet.Cells[CurrentRow, SUBCONTRACT_VENDOR_ID_COL_NUMBER].Value.ToString().Trim();
+                currentColHeader = DBE_TYPE_HEADER;
                 // True only when the trimmed text is "dbe" in any letter case. Any other value
                 // gives false and is not an error.
-                this.DbeType = Worksheet.Cells[CurrentRow, 9].Value.ToString().Trim().ToLower() == "dbe";
-                bckInfo = SUBCONTRACT_PAYMENT_HEADER;
+                this.DbeType = Worksheet.Cells[CurrentRow, DBE_TYPE_COL_NUMBER].Value.ToString().Trim().ToLower() == "dbe";
+                currentColHeader = SUBCONTRACT_PAYMENT_HEADER;
                 this.SubcontractPayment = Convert.ToDouble(Worksheet.Cells[CurrentRow, SUBCONTRACT_PAYMENT_COL_NUMBER].Value);
 
             }
@@ -161,12 +161,11 @@ namespace ELTEMEX.Code.ExcelHelper
                 // values and the rest keep the previous row's values. The method still returns
                 // true, so callers must check error, not the return value.
                 Console.WriteLine(e.ToString());
-                Error error1 = new Error();
-                error1.Timestamp = DateTime.Now;
-                error1.Type = ErrorType.Import;
-                error1.Path = Path;
-                error1.Message = "Invalid value at the row " + CurrentRow + " and the column " + bckInfo;
-                error = error1;
+                error = new Error();
+                error.Timestamp = DateTime.Now;
+                error.Type = ErrorType.Import;
+                error.Path = Path;
+                error.Message = "Invalid value at the row " + CurrentRow + " and the column " + currentColHeader;
 
             }
 

@@ -97,12 +97,11 @@ namespace ELTEMEX.Code.ExcelHelper {
                     // The exception detail goes only to the console; the Error keeps the row
                     // number, column name and file path.
                     Console.WriteLine(e.ToString());
-                    var err = new Error();
-                    err.Timestamp = DateTime.Now;
-                    err.Type = ErrorType.Import;
-                    err.Path = Path;
-                    err.Message = "Invalid value at the row " + CurrentRow + " and the column " + colName;
-                    error = err;
+                    error = new Error();
+                    error.Timestamp = DateTime.Now;
+                    error.Type = ErrorType.Import;
+                    error.Path = Path;
+                    error.Message = "Invalid value at the row " + CurrentRow + " and the column " + colName;
                 }
                 return true;
             }

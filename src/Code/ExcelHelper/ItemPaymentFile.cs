@@ -115,7 +115,7 @@ namespace ELTEMEX.Code.ExcelHelper
             error = null;
             // Only column 1 decides whether the sheet has ended. Blank cells in other columns are
             // handled by the parsing below.
-            if (string.IsNullOrEmpty(Worksheet.Cells[CurrentRow, 1].Text))
+            if (string.IsNullOrEmpty(Worksheet.Cells[CurrentRow, CONTRACT_ID_COL_NUMBER].Text))
             {
                 return false;
             }

@@ -61,17 +61,17 @@ namespace ELTEMEX.Code.ExcelHelper
         {
             // Empty text is tested before Value is dereferenced. Header names must match exactly
             // and are case-sensitive.
-            if (String.IsNullOrEmpty(Worksheet.Cells[1, 1].Text) || Worksheet.Cells[1, 1].Value.ToString() != CONTRACT_ID_HEADER)
+            if (String.IsNullOrEmpty(Worksheet.Cells[1, CONTRACT_ID_COL_NUMBER].Text) || Worksheet.Cells[1, CONTRACT_ID_COL_NUMBER].Value.ToString() != CONTRACT_ID_HEADER)
                 return false;
-            else if (String.IsNullOrEmpty(Worksheet.Cells[1, 2].Text) || Worksheet.Cells[1, 2].Value.ToString() != VENDOR_ID_HEADER)
+            else if (String.IsNullOrEmpty(Worksheet.Cells[1, VENDOR_ID_COL_NUMBER].Text) || Worksheet.Cells[1, VENDOR_ID_COL_NUMBER].Value.ToString() != VENDOR_ID_HEADER)
                 return false;
-            else if (String.IsNullOrEmpty(Worksheet.Cells[1, 3].Text) || Worksheet.Cells[1, 3].Value.ToString() != ESTIMATE_NUMBER_HEADER)
+            else if (String.IsNullOrEmpty(Worksheet.Cells[1, ESTIMATE_NUMBER_COL_NUMBER].Text) || Worksheet.Cells[1, ESTIMATE_NUMBER_COL_NUMBER].Value.ToString() != ESTIMATE_NUMBER_HEADER)
                 return false;
-            else if (String.IsNullOrEmpty(Worksheet.Cells[1, 4].Text) || Worksheet.Cells[1, 4].Value.ToString() != PERIOD_END_DATE_HEADER)
+            else if (String.IsNullOrEmpty(Worksheet.Cells[1, PERIOD_END_DATE_COL_NUMBER].Text) || Worksheet.Cells[1, PERIOD_END_DATE_COL_NUMBER].Value.ToString() != PERIOD_END_DATE_HEADER)
                 return false;
-            else if (String.IsNullOrEmpty(Worksheet.Cells[1, 5].Text) || Worksheet.Cells[1, 5].Value.ToString() != ESTIMATE_TYPE_HEADER)
+            else if (String.IsNullOrEmpty(Worksheet.Cells[1, ESTIMATE_TYPE_COL_NUMBER].Text) || Worksheet.Cells[1, ESTIMATE_TYPE_COL_NUMBER].Value.ToString() != ESTIMATE_TYPE_HEADER)
                 return false;
-            else if (String.IsNullOrEmpty(Worksheet.Cells[1, 6].Text) || Worksheet.Cells[1, 6].Value.ToString() != CURRENT_AMOUNT_PAID_HEADER)
+            else if (String.IsNullOrEmpty(Worksheet.Cells[1, CURRENT_AMOUNT_PAID_COL_NUMBER].Text) || Worksheet.Cells[1, CURRENT_AMOUNT_PAID_COL_NUMBER].Value.ToString() != CURRENT_AMOUNT_PAID_HEADER)
                 return false;
             else
                 return true;
@@ -92,40 +92,39 @@ namespace ELTEMEX.Code.ExcelHelper
             
             // A row with no visible text in column 1 ends the import, even if data follows further
             // down.
-            if (String.IsNullOrEmpty(Worksheet.Cells[CurrentRow, 1].Text))
+            if (String.IsNullOrEmpty(Worksheet.Cells[CurrentRow, CONTRACT_ID_COL_NUMBER].Text))
                 return false;
 
 
-            String bckInfo = "";
+            String currentColHeader = "";
             try
             {
 
-                bckInfo = CONTRACT_ID_HEADER;
-                this.ContractId = Convert.ToInt32(Worksheet.Cells[CurrentRow, 1].Value);
-                bckInfo = VENDOR_ID_HEADER;
-                this.VendorId = Worksheet.Cells[CurrentRow, 2].Value.ToString().Trim();
-                bckInfo = ESTIMATE_NUMBER_HEADER;
-                this.EstimateNumber = Convert.ToInt32(Worksheet.Cells[CurrentRow, 3].Value);
-                bckInfo = PERIOD_END_DATE_HEADER;
+                currentColHeader = CONTRACT_ID_HEADER;
+                this.ContractId = Convert.ToInt32(Worksheet.Cells[CurrentRow, CONTRACT_ID_COL_NUMBER].Value);
+                currentColHeader = VENDOR_ID_HEADER;
+                this.VendorId = Worksheet.Cells[CurrentRow, VENDOR_ID_COL_NUMBER].Value.ToString().Trim();
+                currentColHeader = ESTIMATE_NUMBER_HEADER;
+                this.EstimateNumber = Convert.ToInt32(Worksheet.Cells[CurrentRow, ESTIMATE_NUMBER_COL_NUMBER].Value);
+                currentColHeader = PERIOD_END_DATE_HEADER;
                 // Unlike the subcontract file, "0" is not accepted here. Every row needs an
                 // eight-digit yyyyMMdd period end date or it is reported as an error.
-                this.PeriodEndDate = DateTime.ParseExact(Worksheet.Cells[CurrentRow, 4].Value.ToString().Trim(), "yyyyMMdd", CultureInfo.InvariantCulture);
-                bckInfo = ESTIMATE_TYPE_HEADER;
-                this.EstimateType = Worksheet.Cells[CurrentRow, 5].Value.ToString().Trim();
-                bckInfo = CURRENT_AMOUNT_PAID_HEADER;
-                this.CurrentAmountPaid = Convert.ToDouble(Worksheet.Cells[CurrentRow, 6].Value);
+                this.PeriodEndDate = DateTime.ParseExact(Worksheet.Cells[CurrentRow, PERIOD_END_DATE_COL_NUMBER].Value.ToString().Trim(), "yyyyMMdd", CultureInfo.InvariantCulture);
+                currentColHeader = ESTIMATE_TYPE_HEADER;
+                this.EstimateType = Worksheet.Cells[CurrentRow, ESTIMATE_TYPE_COL_NUMBER].Value.ToString().Trim();
+                currentColHeader = CURRENT_AMOUNT_PAID_HEADER;
+                this.CurrentAmountPaid = Convert.ToDouble(Worksheet.Cells[CurrentRow, CURRENT_AMOUNT_PAID_COL_NUMBER].Value);
             }
             catch (Exception e)
             {
                 // Only the first failing column is reported. Values parsed later keep the previous
                 // row's data, and the method still returns true.
                 Console.WriteLine(e.ToString());
-                Error error1 = new Error();
-                error1.Timestamp = DateTime.Now;
-                error1.Type = ErrorType.Import;
-                error1.Path = Path;
-                error1.Message = "Invalid value at the row " + CurrentRow + " and the column " + bckInfo;
-                error = error1;
+                error = new Error();
+                error.Timestamp = DateTime.Now;
+                error.Type = ErrorType.Import;
+                error.Path = Path;
+                error.Message = "Invalid value at the row " + CurrentRow + " and the column " + currentColHeader;
             }
 
             return true;

@@ -85,11 +85,11 @@ namespace ELTEMEX.Code.ExcelHelper
 
         public bool IsHeaderValid()
         {
-            for (int count = 0; count < Columns.Count; count++)
+            for (int i = 0; i < Columns.Count; i++)
             {
                 // A null Value fails the check before ToString is called, so a missing header cell
                 // returns false rather than throwing.
-                if (Worksheet.Cells[1, (count + 1)].Value == null || Worksheet.Cells[1, (count + 1)].Value.ToString() != Columns[count])
+                if (Worksheet.Cells[1, (i + 1)].Value == null || Worksheet.Cells[1, (i + 1)].Value.ToString() != Columns[i])
                 {
                     return false;
                 }
@@ -207,12 +207,11 @@ namespace ELTEMEX.Code.ExcelHelper
             catch (Exception ex)
             {
                 System.Console.WriteLine(ex.ToString());
-                Error e = new Error();
-                e.Timestamp = DateTime.Now;
-                e.Type = ErrorType.Import;
-                e.Path = Path;
-                e.Message = "Invalid value at the row " + CurrentRow + " and the column " + col_name;
-                error = e;
+                error = new Error();
+                error.Timestamp = DateTime.Now;
+                error.Type = ErrorType.Import;
+                error.Path = Path;
+                error.Message = "Invalid value at the row " + CurrentRow + " and the column " + col_name;
             }
 
             // Returns true even when error is set, so the caller must check error to find rows

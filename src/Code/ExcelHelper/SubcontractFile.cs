@@ -65,7 +65,7 @@ namespace ELTEMEX.Code.ExcelHelper
             {
                 return false;
             }
-            else if (string.IsNullOrEmpty(Worksheet.Cells[1, VENDOR_ID_COL_NUMBER].Text) || Worksheet.Cells[1, VENDOR_ID_COL_NUMBER].Value.ToString() != "VEND_ID")
+            else if (string.IsNullOrEmpty(Worksheet.Cells[1, VENDOR_ID_COL_NUMBER].Text) || Worksheet.Cells[1, VENDOR_ID_COL_NUMBER].Value.ToString() != VENDOR_ID_HEADER)
             {
                 return false;
             }
@@ -73,7 +73,7 @@ namespace ELTEMEX.Code.ExcelHelper
             {
                 return false;
             }
-            else if (string.IsNullOrEmpty(Worksheet.Cells[1, SUBCONTRACT_VENDOR_ID_COL_NUMBER].Text) || Worksheet.Cells[1, SUBCONTRACT_VENDOR_ID_COL_NUMBER].Value.ToString() != "VEND_ID")
+            else if (string.IsNullOrEmpty(Worksheet.Cells[1, SUBCONTRACT_VENDOR_ID_COL_NUMBER].Text) || Worksheet.Cells[1, SUBCONTRACT_VENDOR_ID_COL_NUMBER].Value.ToString() != SUBCONTRACT_VENDOR_ID_HEADER)
             {
                 return false;
             }
@@ -97,7 +97,7 @@ namespace ELTEMEX.Code.ExcelHelper
         {
             CurrentRow++;
             error = null;
-            if (string.IsNullOrEmpty(Worksheet.Cells[CurrentRow, 1].Text))
+            if (string.IsNullOrEmpty(Worksheet.Cells[CurrentRow, CONTRACT_ID_COL_NUMBER].Text))
             {
                 return false;
             }

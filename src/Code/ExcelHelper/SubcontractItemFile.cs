@@ -100,7 +100,7 @@ namespace ELTEMEX.Code.ExcelHelper
         {
             CurrentRow++;
             error = null;
-            if (string.IsNullOrEmpty(Worksheet.Cells[CurrentRow, 1].Text))
+            if (string.IsNullOrEmpty(Worksheet.Cells[CurrentRow, CONTRACT_ID_COL_NUMBER].Text))
             {
                 return false;
             }

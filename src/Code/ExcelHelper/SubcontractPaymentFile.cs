@@ -63,19 +63,19 @@ namespace ELTEMEX.Code.ExcelHelper
         {
             // The empty-text test comes first so a missing header returns false rather than
             // throwing on a null Value. Names must match exactly, including case.
-            if (String.IsNullOrEmpty(Worksheet.Cells[1, 1].Text) || Worksheet.Cells[1, 1].Value.ToString() != CONTRACT_ID_HEADER)
+            if (String.IsNullOrEmpty(Worksheet.Cells[1, CONTRACT_ID_COL_NUMBER].Text) || Worksheet.Cells[1, CONTRACT_ID_COL_NUMBER].Value.ToString() != CONTRACT_ID_HEADER)
                 return false;
-            else if (String.IsNullOrEmpty(Worksheet.Cells[1, 2].Text) || Worksheet.Cells[1, 2].Value.ToString() != VENDOR_ID_HEADER)
+            else if (String.IsNullOrEmpty(Worksheet.Cells[1, VENDOR_ID_COL_NUMBER].Text) || Worksheet.Cells[1, VENDOR_ID_COL_NUMBER].Value.ToString() != VENDOR_ID_HEADER)
                 return false;
-            else if (String.IsNullOrEmpty(Worksheet.Cells[1, 3].Text) || Worksheet.Cells[1, 3].Value.ToString() != SUBCONTRACT_NUMBER_HEADER)
+            else if (String.IsNullOrEmpty(Worksheet.Cells[1, SUBCONTRACT_NUMBER_COL_NUMBER].Text) || Worksheet.Cells[1, SUBCONTRACT_NUMBER_COL_NUMBER].Value.ToString() != SUBCONTRACT_NUMBER_HEADER)
                 return false;
-            else if (String.IsNullOrEmpty(Worksheet.Cells[1, 4].Text) || Worksheet.Cells[1, 4].Value.ToString() != SUBCONTRACT_VENDOR_ID_HEADER)
+            else if (String.IsNullOrEmpty(Worksheet.Cells[1, SUBCONTRACT_VENDOR_ID_COL_NUMBER].Text) || Worksheet.Cells[1, SUBCONTRACT_VENDOR_ID_COL_NUMBER].Value.ToString() != SUBCONTRACT_VENDOR_ID_HEADER)
                 return false;
-            else if (String.IsNullOrEmpty(Worksheet.Cells[1, 5].Text) || Worksheet.Cells[1, 5].Value.ToString() != APPROVED_DATE_HEADER)
+            else if (String.IsNullOrEmpty(Worksheet.Cells[1, APPROVED_DATE_COL_NUMBER].Text) || Worksheet.Cells[1, APPROVED_DATE_COL_NUMBER].Value.ToString() != APPROVED_DATE_HEADER)
                 return false;
-            else if (String.IsNullOrEmpty(Worksheet.Cells[1, 6].Text) || Worksheet.Cells[1, 6].Value.ToString() != DATE_PAID_HEADER)
+            else if (String.IsNullOrEmpty(Worksheet.Cells[1, DATE_PAID_COL_NUMBER].Text) || Worksheet.Cells[1, DATE_PAID_COL_NUMBER].Value.ToString() != DATE_PAID_HEADER)
                 return false;
-            else if (String.IsNullOrEmpty(Worksheet.Cells[1, 7].Text) || Worksheet.Cells[1, 7].Value.ToString() != MONEY_AMOUNT_HEADER)
+            else if (String.IsNullOrEmpty(Worksheet.Cells[1, MONEY_AMOUNT_COL_NUMBER].Text) || Worksheet.Cells[1, MONEY_AMOUNT_COL_NUMBER].Value.ToString() != MONEY_AMOUNT_HEADER)
                 return false;
             else
                 return true;
@@ -95,57 +95,56 @@ namespace ELTEMEX.Code.ExcelHelper
 
             // Reading stops at the first row whose column 1 shows no text. Any rows after that gap
             // are ignored.
-            if (String.IsNullOrEmpty(Worksheet.Cells[CurrentRow, 1].Text))
+            if (String.IsNullOrEmpty(Worksheet.Cells[CurrentRow, CONTRACT_ID_COL_NUMBER].Text))
                 return false;
 
 
             // Records the header of the cell being parsed, so a failure can name its column.
-            String bckInfo = "";
+            String currentColHeader = "";
             try
             {
 
-                bckInfo = CONTRACT_ID_HEADER;
+                currentColHeader = CONTRACT_ID_HEADER;
                 // A null cell becomes 0 through Convert.ToInt32 without raising an error. A
                 // fractional value is rounded to the nearest integer.
-                this.ContractId = Convert.ToInt32(Worksheet.Cells[CurrentRow, 1].Value);
-                bckInfo = VENDOR_ID_HEADER;
-                this.VendorId = Worksheet.Cells[CurrentRow, 2].Value.ToString().Trim();
-                bckInfo = SUBCONTRACT_NUMBER_HEADER;
-                this.SubcontractNumber = Convert.ToInt32(Worksheet.Cells[CurrentRow, 3].Value);
-                bckInfo = SUBCONTRACT_VENDOR_ID_HEADER;
-                this.SubcontractVendorId = Worksheet.Cells[CurrentRow, 4].Value.ToString().Trim();
+                this.ContractId = Convert.ToInt32(Worksheet.Cells[CurrentRow, CONTRACT_ID_COL_NUMBER].Value);
+                currentColHeader = VENDOR_ID_HEADER;
+                this.VendorId = Worksheet.Cells[CurrentRow, VENDOR_ID_COL_NUMBER].Value.ToString().Trim();
+                currentColHeader = SUBCONTRACT_NUMBER_HEADER;
+                this.SubcontractNumber = Convert.ToInt32(Worksheet.Cells[CurrentRow, SUBCONTRACT_NUMBER_COL_NUMBER].Value);
+                currentColHeader = SUBCONTRACT_VENDOR_ID_HEADER;
+                this.SubcontractVendorId = Worksheet.Cells[CurrentRow, SUBCONTRACT_VENDOR_ID_COL_NUMBER].Value.ToString().Trim();
 
-                bckInfo = APPROVED_DATE_HEADER;
+                currentColHeader = APPROVED_DATE_HEADER;
 
                 // A cell holding "0" means no approval date and is stored as DateTime.MinValue.
                 // Any other value must be eight digits in yyyyMMdd form.
-                if (Worksheet.Cells[CurrentRow, 5].Value.ToString().Trim() == "0")
+                if (Worksheet.Cells[CurrentRow, APPROVED_DATE_COL_NUMBER].Value.ToString().Trim() == "0")
                     this.ApprovedDate = DateTime.MinValue;
                 else
-                    this.ApprovedDate = DateTime.ParseExact(Worksheet.Cells[CurrentRow, 5].Value.ToString().Trim(), "yyyyMMdd", CultureInfo.InvariantCulture);
+                    this.ApprovedDate = DateTime.ParseExact(Worksheet.Cells[CurrentRow, APPROVED_DATE_COL_NUMBER].Value.ToString().Trim(), "yyyyMMdd", CultureInfo.InvariantCulture);
 
-                bckInfo = DATE_PAID_HEADER;
+                currentColHeader = DATE_PAID_HEADER;
 
                 // The same "0" convention applies to the paid date, giving DateTime.MinValue.
-                if (Worksheet.Cells[CurrentRow, 6].Value.ToString().Trim() == "0")
+                if (Worksheet.Cells[CurrentRow, DATE_PAID_COL_NUMBER].Value.ToString().Trim() == "0")
                     this.DatePaid = DateTime.MinValue;
                 else
-                    this.DatePaid = DateTime.ParseExact(Worksheet.Cells[CurrentRow, 6].Value.ToString().Trim(), "yyyyMMdd", CultureInfo.InvariantCulture);
+                    this.DatePaid = DateTime.ParseExact(Worksheet.Cells[CurrentRow, DATE_PAID_COL_NUMBER].Value.ToString().Trim(), "yyyyMMdd", CultureInfo.InvariantCulture);
 
-                bckInfo = MONEY_AMOUNT_HEADER;
-                this.MoneyAmount = Convert.ToDouble(Worksheet.Cells[CurrentRow, 7].Value);
+                currentColHeader = MONEY_AMOUNT_HEADER;
+                this.MoneyAmount = Convert.ToDouble(Worksheet.Cells[CurrentRow, MONEY_AMOUNT_COL_NUMBER].Value);
             }
             catch (Exception e)
             {
                 // The first invalid cell ends parsing for the row. Later properties keep the
                 // previous row's values. True is still returned with error set.
                 Console.WriteLine(e.ToString());
-                Error error1 = new Error();
-                error1.Timestamp = DateTime.Now;
-                error1.Type = ErrorType.Import;
-                error1.Path = Path;
-                error1.Message = "Invalid value at the row " + CurrentRow + " and the column " + bckInfo;
-                error = error1;
+                error = new Error();
+                error.Timestamp = DateTime.Now;
+                error.Type = ErrorType.Import;
+                error.Path = Path;
+                error.Message = "Invalid value at the row " + CurrentRow + " and the column " + currentColHeader;
               
             }
 

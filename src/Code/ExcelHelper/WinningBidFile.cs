@@ -155,12 +155,11 @@ namespace ELTEMEX.Code.ExcelHelper
             catch (Exception ex)
             {
                 System.Console.WriteLine(ex.ToString());
-                Error e = new Error();
-                e.Timestamp = DateTime.Now;
-                e.Type = ErrorType.Import;
-                e.Path = Path;
-                e.Message = "Invalid value at the row " + CurrentRow + " and the column " + col_name;
-                error = e;
+                error = new Error();
+                error.Timestamp = DateTime.Now;
+                error.Type = ErrorType.Import;
+                error.Path = Path;
+                error.Message = "Invalid value at the row " + CurrentRow + " and the column " + col_name;
             }
 
             // Returns true even when error is set; only the end of the data returns false.
