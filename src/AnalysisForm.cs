@@ -209,8 +209,8 @@ namespace ELTEMEX
 
             // conf color
             _geoMap.GradientStopCollection.Clear();
-            _geoMap.GradientStopCollection.Add(new GradientStop(System.Windows.Media.Color.FromArgb((byte)100, (byte)230, (byte)230, (byte)41), 0.0));
-            _geoMap.GradientStopCollection.Add(new GradientStop(System.Windows.Media.Color.FromArgb((byte)255, (byte)230, (byte)41, (byte)41), 1.0));
+            _geoMap.GradientStopCollection.Add(new GradientStop(System.Windows.Media.Color.FromArgb(100, 230, 230, 41), 0.0));
+            _geoMap.GradientStopCollection.Add(new GradientStop(System.Windows.Media.Color.FromArgb(255, 230, 41, 41), 1.0));
         }
 
         /// <summary>
@@ -548,8 +548,7 @@ namespace ELTEMEX
             // Fires whenever the contract list is rebound or changed, and reloads the item list
             // for that contract. The selected text must parse as an integer, and a null selection
             // would throw here.
-            var items = DataProvider.GetContractItems(_database, Convert.ToInt32(comboBoxContractId.SelectedItem.ToString()));
-            comboBoxItem.DataSource = items;
+            comboBoxItem.DataSource = DataProvider.GetContractItems(_database, Convert.ToInt32(comboBoxContractId.SelectedItem.ToString()));
         }
 
         /// <summary>
@@ -923,17 +922,17 @@ namespace ELTEMEX
         /// <summary>
         /// on click on land event
         /// </summary>
-        private void GeoMap_LandClick(object arg1, MapData arg2)
+        private void GeoMap_LandClick(object sender, MapData land)
         {
             // The dictionaries are indexed by map land id, so every clickable county in the map
             // file must have an entry in all three, otherwise the indexer throws.
-            string text = arg2.Name + "\r\n" +
-                    PayItemFilter.Total_Pay_Items.ToString().Replace('_', ' ') + ": " + _analysisHelper.Result.GeoMap.Data[arg2.Id].ToString("N") + "\r\n" +
-                    PayItemFilter.Unmet_Race_Conscious.ToString().Replace('_', ' ') + ": " + _analysisHelper.Result.GeoMap.UnmetRaceConscious[arg2.Id].ToString("N") + "\r\n" +
-                    PayItemFilter.Race_Neutral.ToString().Replace('_', ' ') + ": " + _analysisHelper.Result.GeoMap.RaceNeutral[arg2.Id].ToString("N") + "\r\n";
-            MessageBox.Show(text);
+            string summary = land.Name + "\r\n" +
+                    PayItemFilter.Total_Pay_Items.ToString().Replace('_', ' ') + ": " + _analysisHelper.Result.GeoMap.Data[land.Id].ToString("N") + "\r\n" +
+                    PayItemFilter.Unmet_Race_Conscious.ToString().Replace('_', ' ') + ": " + _analysisHelper.Result.GeoMap.UnmetRaceConscious[land.Id].ToString("N") + "\r\n" +
+                    PayItemFilter.Race_Neutral.ToString().Replace('_', ' ') + ": " + _analysisHelper.Result.GeoMap.RaceNeutral[land.Id].ToString("N") + "\r\n";
+            MessageBox.Show(summary);
             // The same summary is put on the clipboard so it can be pasted elsewhere.
-            Clipboard.SetText(text, TextDataFormat.UnicodeText);
+            Clipboard.SetText(summary, TextDataFormat.UnicodeText);
         }
     }
 }

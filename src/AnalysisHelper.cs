@@ -274,19 +274,19 @@ namespace ELTEMEX
                                     startMonthDate = new DateTime(key.Year, StartMonth, 1, 0, 0, 0, DateTimeKind.Utc);
                                 }
 
-                                DateTime startMonthDate2;
+                                DateTime previousStartMonthDate;
                                 if (listOfDates[index - 1].Month < StartMonth)
                                 {
-                                    startMonthDate2 = new DateTime(listOfDates[index - 1].Year - 1, StartMonth, 1, 0, 0, 0, DateTimeKind.Utc);
+                                    previousStartMonthDate = new DateTime(listOfDates[index - 1].Year - 1, StartMonth, 1, 0, 0, 0, DateTimeKind.Utc);
                                 }
                                 else
                                 {
-                                    startMonthDate2 = new DateTime(listOfDates[index - 1].Year, StartMonth, 1, 0, 0, 0, DateTimeKind.Utc);
+                                    previousStartMonthDate = new DateTime(listOfDates[index - 1].Year, StartMonth, 1, 0, 0, 0, DateTimeKind.Utc);
                                 }
 
                                 // In the same accumulation year the running total carries forward;
                                 // in a new year it resets to zero.
-                                if (startMonthDate == startMonthDate2)
+                                if (startMonthDate == previousStartMonthDate)
                                 {
                                     accPaymentsPerContract[id].Add(key, accPaymentsPerContract[id][listOfDates[index - 1]]);
                                 }
@@ -407,15 +407,15 @@ namespace ELTEMEX
                         // Half the month rounded down; the second half starts the day after.
                         // Example: 31 days gives 15, so days 1-15 map to the 1st and days 16-31 to
                         // the 16th. In February (28 days) days 15-28 map to the 15th.
-                        int daysInMonth = DateTime.DaysInMonth(key.Year, key.Month) / 2;
+                        int halfMonthDays = DateTime.DaysInMonth(key.Year, key.Month) / 2;
 
-                        if (key.Day <= daysInMonth)
+                        if (key.Day <= halfMonthDays)
                         {
                             transformedDate = new DateTime(key.Year, key.Month, 1, 0, 0, 0, DateTimeKind.Utc);
                         }
                         else
                         {
-                            transformedDate = new DateTime(key.Year, key.Month, daysInMonth + 1, 0, 0, 0, DateTimeKind.Utc);
+                            transformedDate = new DateTime(key.Year, key.Month, halfMonthDays + 1, 0, 0, 0, DateTimeKind.Utc);
                         }
 
                         if (sumPayments.ContainsKey(transformedDate))
@@ -566,7 +566,7 @@ namespace ELTEMEX
         private Dictionary<DateTime, double> Accumulate(Dictionary<DateTime, Dictionary<DateTime, double>> data)
         {
             double sum = 0;
-            Dictionary<DateTime, double> groupedData = new Dictionary<DateTime, double>();
+            Dictionary<DateTime, double> accumulatedData = new Dictionary<DateTime, double>();
 
             foreach (DateTime startDate in data.Keys)
             {
@@ -574,11 +574,11 @@ namespace ELTEMEX
                 foreach (DateTime date in data[startDate].Keys)
                 {
                     sum += data[startDate][date];
-                    groupedData.Add(date, sum);
+                    accumulatedData.Add(date, sum);
                 }
             }
 
-            return groupedData;
+            return accumulatedData;
         }
 
         /// <summary>
@@ -676,8 +676,8 @@ namespace ELTEMEX
                 // Form the times series DbeExpenditure data.
                 Result.Cartesian.AxisYData.Add(new AnalysisResult.AxisY("Expenditure",
                     new List<AnalysisResult.YTitleValues>() {
-                            new AnalysisResult.YTitleValues("DBE Amount", dbeData.Count > 0 ? dbeData.Values.ToList() : new List<double>(), labelPoint: null, dataLabels: false),
-                            new AnalysisResult.YTitleValues("Expenditure", data.Count > 0 ? data.Values.ToList() : new List<double>(), labelPoint: null, dataLabels: false)
+                            new AnalysisResult.YTitleValues("DBE Amount", dbeData.Count > 0 ? dbeData.Values.ToList() : new List<double>()),
+                            new AnalysisResult.YTitleValues("Expenditure", data.Count > 0 ? data.Values.ToList() : new List<double>())
                     },
                     (value) => value.ToString("C")));
 
@@ -777,11 +777,11 @@ namespace ELTEMEX
                 }
 
                 List<AnalysisResult.YTitleValues> valuesList = new List<AnalysisResult.YTitleValues>();
-                valuesList.Add(new AnalysisResult.YTitleValues("DBE Amount", dbeData.Count > 0 ? dbeData.Values.ToList() : new List<double>(), labelPoint: null, dataLabels: false));
+                valuesList.Add(new AnalysisResult.YTitleValues("DBE Amount", dbeData.Count > 0 ? dbeData.Values.ToList() : new List<double>()));
 
                 foreach (var key in dataForLegends.Keys)
                 {
-                    valuesList.Add(new AnalysisResult.YTitleValues(key, dataForLegends[key].Values.ToList(), labelPoint: null, dataLabels: false));
+                    valuesList.Add(new AnalysisResult.YTitleValues(key, dataForLegends[key].Values.ToList()));
                 }
                 // Form the times series DbeExpenditure data.
                 Result.Cartesian.AxisYData.Add(new AnalysisResult.AxisY("Expenditure", valuesList, (value) => value.ToString("C")));
@@ -1068,7 +1068,7 @@ namespace ELTEMEX
             Console.WriteLine("DBE IDs acted as Prime:\r\n" + string.Join("\r\n", primeVendorIds.FindAll(p => dbeIds.Contains(p))));
             // Counts prime vendor IDs that are also DBE IDs; duplicate IDs in primeVendorIds are
             // each counted.
-            int numberOfDbeVendorsActedAsDbeVendor = primeVendorIds.Count(p => dbeIds.Contains(p));
+            int numberOfDbeVendorsActedAsPrimeVendor = primeVendorIds.Count(p => dbeIds.Contains(p));
             int totalDbeVendors = dbeIds.Count;
 
             _report.Columns.Add("Number of DBE Vendors Acted as Prime Vendor");
@@ -1078,19 +1078,19 @@ namespace ELTEMEX
             _report.Columns.Add("Number of Total DBE Vendors");
             // Everyone not counted as prime is reported as a subcontractor. A zero DBE total makes
             // these ratios NaN.
-            _report.Rows.Add(numberOfDbeVendorsActedAsDbeVendor, ((double) numberOfDbeVendorsActedAsDbeVendor / (double) totalDbeVendors).ToString("P"),
-                totalDbeVendors - numberOfDbeVendorsActedAsDbeVendor, ((double) (totalDbeVendors - numberOfDbeVendorsActedAsDbeVendor) / (double) totalDbeVendors).ToString("P"),
+            _report.Rows.Add(numberOfDbeVendorsActedAsPrimeVendor, ((double) numberOfDbeVendorsActedAsPrimeVendor / totalDbeVendors).ToString("P"),
+                totalDbeVendors - numberOfDbeVendorsActedAsPrimeVendor, ((double) (totalDbeVendors - numberOfDbeVendorsActedAsPrimeVendor) / totalDbeVendors).ToString("P"),
                 totalDbeVendors);
 
             Result.ChartType = ChartType.Pie;
-            Result.Pie.Data.Add(new AnalysisResult.PieData() { Title = "As Prime Vendor", Value = numberOfDbeVendorsActedAsDbeVendor, DataLabels = true, LabelPoint = _labelCountPoint });
-            Result.Pie.Data.Add(new AnalysisResult.PieData() { Title = "As Subcontract Vendor", Value = totalDbeVendors - numberOfDbeVendorsActedAsDbeVendor, DataLabels = true, LabelPoint = _labelCountPoint });
+            Result.Pie.Data.Add(new AnalysisResult.PieData() { Title = "As Prime Vendor", Value = numberOfDbeVendorsActedAsPrimeVendor, DataLabels = true, LabelPoint = _labelCountPoint });
+            Result.Pie.Data.Add(new AnalysisResult.PieData() { Title = "As Subcontract Vendor", Value = totalDbeVendors - numberOfDbeVendorsActedAsPrimeVendor, DataLabels = true, LabelPoint = _labelCountPoint });
         }
 
         private void GetDbeVendorCorrelationWithCounty()
         {
-            List<double> dbePaymentData = new List<double>();
             List<double> contractCountData = new List<double>();
+            List<double> dbePaymentData = new List<double>();
 
             string dbeVendorCity = DataProvider.GetDbeVendorCity(_database, DbeVendorId);
             string dbeVendorCounty = "";
@@ -1108,9 +1108,9 @@ namespace ELTEMEX
             double innerDbePayment = 0;
             double outerDbePayment;
 
-            List<string> reportHeaderf = new List<string>();
+            List<string> reportHeader = new List<string>();
             List<string> reportRow = new List<string>();
-            reportHeaderf.Add("DBE Vendor ID");
+            reportHeader.Add("DBE Vendor ID");
             reportRow.Add(DbeVendorId);
 
             Result.ChartType = ChartType.Cartesian_Column;
@@ -1125,17 +1125,17 @@ namespace ELTEMEX
                 outerContractCount = contracts.Count - innerContractCount;
                 outerDbePayment = allDbePayment - innerDbePayment;
 
-                // Contract counts go into dbePaymentData and payments into contractCountData,
+                // Contract counts go into contractCountData and payments into dbePaymentData,
                 // which is how each is bound to the matching axis below.
-                dbePaymentData.Add(innerContractCount);
-                dbePaymentData.Add(outerContractCount);
-                contractCountData.Add(innerDbePayment);
-                contractCountData.Add(outerDbePayment);
+                contractCountData.Add(innerContractCount);
+                contractCountData.Add(outerContractCount);
+                dbePaymentData.Add(innerDbePayment);
+                dbePaymentData.Add(outerDbePayment);
 
-                reportHeaderf.Add("Inside " + dbeVendorCounty + " (Contracts Count)");
-                reportHeaderf.Add("Inside " + dbeVendorCounty + " (DBE Payments)");
-                reportHeaderf.Add("Outside " + dbeVendorCounty + " (Contracts Count)");
-                reportHeaderf.Add("Outside " + dbeVendorCounty + " (DBE Payments)");
+                reportHeader.Add("Inside " + dbeVendorCounty + " (Contracts Count)");
+                reportHeader.Add("Inside " + dbeVendorCounty + " (DBE Payments)");
+                reportHeader.Add("Outside " + dbeVendorCounty + " (Contracts Count)");
+                reportHeader.Add("Outside " + dbeVendorCounty + " (DBE Payments)");
 
                 reportRow.Add(innerContractCount.ToString());
                 reportRow.Add(innerDbePayment.ToString("N"));
@@ -1148,11 +1148,11 @@ namespace ELTEMEX
                 outerContractCount = contracts.Count - innerContractCount;
                 outerDbePayment = allDbePayment - innerDbePayment;
 
-                dbePaymentData.Add(outerContractCount);
-                contractCountData.Add(outerDbePayment);
+                contractCountData.Add(outerContractCount);
+                dbePaymentData.Add(outerDbePayment);
 
-                reportHeaderf.Add("N/A County (Contracts Count)");
-                reportHeaderf.Add("N/A County (DBE Payments)");
+                reportHeader.Add("N/A County (Contracts Count)");
+                reportHeader.Add("N/A County (DBE Payments)");
 
                 reportRow.Add(outerContractCount.ToString());
                 reportRow.Add(outerDbePayment.ToString("N"));
@@ -1163,17 +1163,17 @@ namespace ELTEMEX
             {
                 Title = "Contract Count",
                 LabelFormatter = (labelPoint) => string.Format("{0}", Math.Round(labelPoint).ToString()),
-                Values = new List<AnalysisResult.YTitleValues>() { new AnalysisResult.YTitleValues() { Title = "Contract Count", LabelPoint = (chartPoint) => string.Format("{0}", Math.Round(chartPoint.Y).ToString()), Values = dbePaymentData } }
+                Values = new List<AnalysisResult.YTitleValues>() { new AnalysisResult.YTitleValues() { Title = "Contract Count", LabelPoint = (chartPoint) => string.Format("{0}", Math.Round(chartPoint.Y).ToString()), Values = contractCountData } }
             });
             Result.Cartesian.AxisYData.Add(new AnalysisResult.AxisY()
             {
                 Title = "DBE Payment",
                 LabelFormatter = (labelPoint) => string.Format("{0}", labelPoint.ToString("C")),
                 Position = LiveCharts.AxisPosition.RightTop,
-                Values = new List<AnalysisResult.YTitleValues>() { new AnalysisResult.YTitleValues() { Title = "DBE Payment", LabelPoint = (chartPoint) => string.Format("{0}", chartPoint.Y.ToString("C")), Values = contractCountData } }
+                Values = new List<AnalysisResult.YTitleValues>() { new AnalysisResult.YTitleValues() { Title = "DBE Payment", LabelPoint = (chartPoint) => string.Format("{0}", chartPoint.Y.ToString("C")), Values = dbePaymentData } }
             });
 
-            foreach (var item in reportHeaderf)
+            foreach (var item in reportHeader)
             {
                 _report.Columns.Add(item);
             }
@@ -1261,11 +1261,11 @@ namespace ELTEMEX
             {
                 // Keys from the database are matched in upper case, while the map and report use
                 // the case from the city list.
-                string c = county.ToUpper();
-                if (countyContractIds.ContainsKey(c))
+                string upperCounty = county.ToUpper();
+                if (countyContractIds.ContainsKey(upperCounty))
                 {
                     ContractDbePayment payment = new ContractDbePayment();
-                    foreach (int contractId in countyContractIds[c])
+                    foreach (int contractId in countyContractIds[upperCounty])
                     {
                         payment += GetContractDbeItemPayments(contractId);
                     }
@@ -1393,7 +1393,7 @@ namespace ELTEMEX
                     sum += part;
 
                     // Set the start date of middle distributions.
-                    int day = (int) (date - contractStartDate).Days;
+                    int day = (date - contractStartDate).Days;
                     if (day < 0)
                         day = 0;
 
@@ -1421,7 +1421,7 @@ namespace ELTEMEX
             // Buckets are fixed 30-day months, month i holding days 30 * (i - 1) to 30 * i - 1.
             // Example: lastDay 95 gives 95 / 30 + 1 = 4 months, and lastDay 60 gives 3.
             int lastMonth = lastDay / 30 + 1;
-            double dailyExpenditurePercentage = 0, totalPercentage = 0;
+            double monthExpenditurePercentage = 0, totalPercentage = 0;
             Console.WriteLine("firstDay: " + firstDay + ", lastDay: " + lastDay + ", lastMonth: " + lastMonth);
             Console.WriteLine("contractsCount: " + contractsCount + ", greatestSize: " + greatestSize + ", totalSize: " + totalSize + ", totalDailyPercentage: " + totalDailyPercentage);
 
@@ -1431,22 +1431,22 @@ namespace ELTEMEX
                 toDay = fromDay + 30;
                 // Averages over all contracts, including those with no payments, so each bar is
                 // the mean share of a contract's DBE amount paid in that 30-day window.
-                dailyExpenditurePercentage = distribution.Where(d => (d.Key >= fromDay && d.Key < toDay)).Sum(d => d.Value.Sum()) / contractsCount;
-                sumDistribution.Add(i.ToString(), dailyExpenditurePercentage);
-                totalPercentage += dailyExpenditurePercentage;
+                monthExpenditurePercentage = distribution.Where(d => (d.Key >= fromDay && d.Key < toDay)).Sum(d => d.Value.Sum()) / contractsCount;
+                sumDistribution.Add(i.ToString(), monthExpenditurePercentage);
+                totalPercentage += monthExpenditurePercentage;
             }
 
             // Determine how many months remaining after the deleted months.
             double total = sumDistribution.Values.Sum();
-            double sum2 = 0;
+            double tailShare = 0;
             int index = 0;
             // Walks back from the last month until the tail holds at least 1% of the total; that
             // month and everything after it are merged into one "N+" bucket.
             for (int i = sumDistribution.Count - 1; i >= 0; i--)
             {
                 index = i;
-                sum2 += sumDistribution.ElementAt(i).Value / total;
-                if (sum2 >= 0.01)
+                tailShare += sumDistribution.ElementAt(i).Value / total;
+                if (tailShare >= 0.01)
                 {
                     break;
                 }
@@ -1657,8 +1657,8 @@ namespace ELTEMEX
         public static Dictionary<int, List<string>> GetConctractMissingFields(IMongoDatabase database)
         {
             Dictionary<int, List<string>> result = new Dictionary<int, List<string>>();
-            Dictionary<int, Contract> all = DataProvider.GetContractsSummary(database, null);
-            foreach (var contract in all.Values)
+            Dictionary<int, Contract> contracts = DataProvider.GetContractsSummary(database);
+            foreach (var contract in contracts.Values)
             {
                 List<string> missingFields = new List<string>();
                 if (contract.ContractType == "")

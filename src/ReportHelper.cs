@@ -117,7 +117,7 @@ namespace ELTEMEX
 
             // The row count before the year loop shows whether any year row was added. Years where
             // allZero holds are skipped, so there can be Data entries and still nothing to print.
-            int count = report.Count;
+            int rowCountBeforeYears = report.Count;
             foreach (int year in total.Data.Keys)
             {
                 // A year is skipped when allZero reports it empty. Years with only zeros would
@@ -141,7 +141,7 @@ namespace ELTEMEX
             }
 
             // Every year was all zero, so there is nothing to report even though Data had keys.
-            if (report.Count == count)
+            if (report.Count == rowCountBeforeYears)
                 return "No data to generate report for.";
 
             // The grand total sums over every year in Data, including the years skipped above.
@@ -228,7 +228,7 @@ namespace ELTEMEX
                 if (total.Data.Count == 0)
                     continue;
 
-                int count = report.Count;
+                int rowCountBeforeYears = report.Count;
                 foreach (int year in total.Data.Keys)
                 {
                     if (total.allZero(year)) continue;
@@ -257,7 +257,7 @@ namespace ELTEMEX
 
                 // Every year of this contract was all zero, so it gets no total row and no spacer
                 // row.
-                if (report.Count == count)
+                if (report.Count == rowCountBeforeYears)
                     continue;
 
                 report.Add(new List<string>()
@@ -348,7 +348,7 @@ namespace ELTEMEX
                 if (total.Data.Count == 0)
                     continue;
 
-                int count = report.Count;
+                int rowCountBeforeYears = report.Count;
                 foreach (int year in total.Data.Keys)
                 {
                     if (total.allZero(year)) continue;
@@ -375,7 +375,7 @@ namespace ELTEMEX
                     });
                 }
 
-                if (report.Count == count)
+                if (report.Count == rowCountBeforeYears)
                     continue;
 
                 report.Add(new List<string>()
@@ -455,7 +455,7 @@ namespace ELTEMEX
                 if (total.Data.Count == 0)
                     continue;
 
-                int count = report.Count;
+                int rowCountBeforeYears = report.Count;
                 foreach (int year in total.Data.Keys)
                 {
                     if (total.allZero(year)) continue;
@@ -477,7 +477,7 @@ namespace ELTEMEX
                     });
                 }
 
-                if (report.Count == count)
+                if (report.Count == rowCountBeforeYears)
                     continue;
 
                 report.Add(new List<string>()
@@ -629,7 +629,7 @@ namespace ELTEMEX
 
             // This is one grand sum over every county and item code, not a per-county figure. Each
             // county's total is divided by it below.
-            double totalPaymentPerCounty = allPayments.Sum(d => d.Value.Sum(p => p.Payment));
+            double grandTotalPayment = allPayments.Sum(d => d.Value.Sum(p => p.Payment));
             Console.WriteLine("item code per county payments count: " + allPayments.Count);
             foreach (string county in counties)
             {
@@ -657,7 +657,7 @@ namespace ELTEMEX
                     report.Last()[4] = totalPayment.ToString("N");
                     // Share of the grand total across all counties. Example: a county with 250 of
                     // a 1,000 total shows "25.00 %" in the current culture's percent format.
-                    report.Last()[5] = (totalPayment / totalPaymentPerCounty).ToString("P");
+                    report.Last()[5] = (totalPayment / grandTotalPayment).ToString("P");
                 }
                 else
                 {

@@ -7,7 +7,7 @@ namespace ELTEMEX
 {
     public class ReportsForm : Form
     {
-        private ReportHelper _report;
+        private ReportHelper _reportHelper;
         private Loader _loader;
 
         public ReportsForm()
@@ -18,10 +18,10 @@ namespace ELTEMEX
 
         private void ReportForm_Load(object sender, EventArgs e)
         {
-            // Lines 38–39 overwrite this value later in this method.
+            // The end of this method overwrites this value.
             numericUpDownEndYear.Value = DateTime.Now.Year;
 
-            _report = new ReportHelper();
+            _reportHelper = new ReportHelper();
 
             var firstStartDate = DataProvider.GetFirstStartDate(DataProvider.GetDatabase());
 
@@ -32,12 +32,12 @@ namespace ELTEMEX
             if (!firstStartDate.Equals(DateTime.MinValue))
                 numericUpDownStartYear.Value = Math.Max(numericUpDownStartYear.Minimum, firstStartDate.Month < 10 ? firstStartDate.Year - 1 : firstStartDate.Year);
 
-            var lastTransactionDate = DateTime.Now;
+            var now = DateTime.Now;
 
             // The end month is never earlier than September. In February 2024 the range ends at
             // 2024-09, even though that is after today.
-            numericUpDownEndMonth.Value = lastTransactionDate.Month < 9 ? 9 : lastTransactionDate.Month;
-            numericUpDownEndYear.Value = lastTransactionDate.Year;
+            numericUpDownEndMonth.Value = now.Month < 9 ? 9 : now.Month;
+            numericUpDownEndYear.Value = now.Year;
         }
 
         private void buttonSave_Click(object sender, EventArgs e)
@@ -61,7 +61,7 @@ namespace ELTEMEX
 
                 _loader.Run(false, "", "Saving...",
                     null,
-                    (doArgs) => _report.Generate(filePath, reportType, startDate, endDate),
+                    (doArgs) => _reportHelper.Generate(filePath, reportType, startDate, endDate),
                     (comArgs) =>
                     {
                         // The generation result is text. An empty string means success, and any
