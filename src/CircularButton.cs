@@ -31,9 +31,9 @@ namespace ELTEMEX
             System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
             path.AddEllipse(0, 0, ClientSize.Width, ClientSize.Height);
             // The region replaced here and the path are released, since each paint makes new ones.
-            System.Drawing.Region region = this.Region;
+            System.Drawing.Region oldRegion = this.Region;
             this.Region = new System.Drawing.Region(path);
-            if (region != null) region.Dispose();
+            if (oldRegion != null) oldRegion.Dispose();
             path.Dispose();
             base.OnPaint(args);
         }

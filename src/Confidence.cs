@@ -54,8 +54,8 @@ namespace ELTEMEX
         {
             List<Contractor> allContractors = DataProvider.GetContractors(database);
             double confidenceAverage, confidenceLast, confidenceFiftyFifty, confidenceMax, confidenceMin, confidenceTotal;
-            List<Confidence> conf = new List<Confidence>();
-            foreach (Contractor w in allContractors)
+            List<Confidence> confidences = new List<Confidence>();
+            foreach (Contractor contractor in allContractors)
             {
 
               
@@ -70,7 +70,7 @@ namespace ELTEMEX
 
                 // Only completed contracts with a positive commitment and bid are rated, which
                 // keeps both divisors above zero in the methods below.
-                List<ContractorContract> contracts = w.Contracts
+                List<ContractorContract> contracts = contractor.Contracts
                     .Where(c => c.Status == ContractStatus.Complete && c.DbeCommitment > 0 && c.TotalBidAmount > 0)
                     .ToList();
 
@@ -94,10 +94,10 @@ namespace ELTEMEX
                   
                     confidenceTotal = GetTotalContractConfidence(contracts);
                 }
-                conf.Add(new Confidence
+                confidences.Add(new Confidence
                 {
-                    Contractor = w.VendorId,
-                    TotalContracts = w.Contracts.Count==0?new List<int>():w.Contracts.Select(c => c.ContractId).ToList(),
+                    Contractor = contractor.VendorId,
+                    TotalContracts = contractor.Contracts.Count==0?new List<int>():contractor.Contracts.Select(c => c.ContractId).ToList(),
                     ValidContracts = contracts.Count==0?new List<int>():contracts.Select(c => c.ContractId).ToList(),
                     ConfidenceAverage = confidenceAverage,
                     ConfidenceLastContract = confidenceLast,
@@ -108,33 +108,33 @@ namespace ELTEMEX
 
                 });
             }
-            if (conf.Count > 0)
+            if (confidences.Count > 0)
             {
                 // The first OrderBy is discarded by the second OrderByDescending, which is not
                 // ThenBy, so ties in average keep no contractor order beyond what the stable sort
                 // carries over from the first pass.
-                conf = conf.OrderBy(c => c.Contractor).OrderByDescending(c => c.ConfidenceAverage).ToList();
+                confidences = confidences.OrderBy(c => c.Contractor).OrderByDescending(c => c.ConfidenceAverage).ToList();
             }
-            return conf;
+            return confidences;
         }
 
         public static List<double> GetPerContractConfidences(List<ContractorContract> contracts)
         {
-            List<double> doublelist = new List<double>();
-            double val;
+            List<double> confidences = new List<double>();
+            double confidence;
             foreach (ContractorContract c in contracts)
             {
                 // DbeCommitment is a percentage, so paid*100 over bid*commitment is the share of
                 // the committed amount actually paid. Example: bid 1,000,000 at 10% with 80,000
                 // paid gives 8,000,000 / 10,000,000 = 0.8.
-                val = (double)(c.TotalDbeItemPaid * 100) / (c.TotalBidAmount * c.DbeCommitment);
+                confidence = c.TotalDbeItemPaid * 100 / (c.TotalBidAmount * c.DbeCommitment);
                 // Overpaying is capped at 1 so one contract that beat its commitment cannot lift
                 // the average above full confidence.
-                if (val > 1)
-                    val = 1;
-                doublelist.Add(val);
+                if (confidence > 1)
+                    confidence = 1;
+                confidences.Add(confidence);
             }
-            return doublelist;
+            return confidences;
         }
 
         public static double GetTotalContractConfidence(List<ContractorContract> contracts)
@@ -170,7 +170,7 @@ namespace ELTEMEX
                 int step = 10;
                 // Contract ids are fetched in batches of ten; 25 ids give three loops.
                 int loops = (int)Math.Ceiling((double)allContractIds.Count / step);
-                int totloops = 0; 
+                int progress = 0; 
                 Dictionary<string, Contractor> allContractors = new Dictionary<string, Contractor>();
                 for (int i = 0; i < loops; i++)
                 {
@@ -244,8 +244,8 @@ namespace ELTEMEX
                     if (loader != null)
                     {
                         // The share of batches done, as the percentage the progress screen shows.
-                        totloops = (i + 1) * 100 / loops;
-                        loader.ReportProgress(totloops);
+                        progress = (i + 1) * 100 / loops;
+                        loader.ReportProgress(progress);
                     }
                 }
 

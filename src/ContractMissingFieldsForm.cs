@@ -85,8 +85,8 @@ namespace ELTEMEX
                 Console.WriteLine("Contract ID: " + contractId);
                 if (dataGridViewResult[1, e.RowIndex].Value.ToString() == "proposal_status")
                 {
-                    var dataValue = value.toProposalStatus();
-                    if (dataValue == Code.Data.ProposalStatus.NONE)
+                    var proposalStatus = value.toProposalStatus();
+                    if (proposalStatus == Code.Data.ProposalStatus.NONE)
                     {
                         MessageBox.Show("The valid values for Proposal Status are: [" + string.Join(", ", Code.Data.Contract.ValidProposalStatusValues) + "].", "Invalid Value", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         dataGridViewResult[e.ColumnIndex, e.RowIndex].Value = "";
@@ -229,10 +229,10 @@ namespace ELTEMEX
                 // Reads only from e.Argument and _database; the grid must not be touched from this
                 // worker thread.
                 Dictionary<int, Dictionary<string, string>> data = (Dictionary<int, Dictionary<string, string>>)e.Argument;
-                foreach (int i in data.Keys)
+                foreach (int contractId in data.Keys)
                 {
-                    Code.Data.Contract curContract = DataProvider.GetContract(_database, i);
-                    curContract.BindFields(data[i]);
+                    Code.Data.Contract curContract = DataProvider.GetContract(_database, contractId);
+                    curContract.BindFields(data[contractId]);
                     // Runs after BindFields so the derived amount uses the values just entered.
                     curContract.UpdateDailyDbeAmount();
                     DataProvider.UpdateContract(_database, curContract);

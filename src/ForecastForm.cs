@@ -48,7 +48,7 @@ namespace ELTEMEX
 			{
 				// Sync may return several errors, but only the first message reaches the user.
 				// Confidence is recomputed even when the sync reported errors.
-				List<ELTEMEX.Code.Data.Error> errors = ContractorForecastHelper.Sync(_database, _loader);
+				List<Error> errors = ContractorForecastHelper.Sync(_database, _loader);
 				_confidence = ContractorForecastHelper.ComputeConfidence(_database);
 				return errors.Count == 0 ? "" : errors.First().Message;
 			}, (object comArgs) =>

@@ -186,11 +186,11 @@ namespace ELTEMEX
                 // Items holds the int keys of _contracts, so IndexOf matches on the remembered int
                 // id. After a county filter the id may be absent (-1). The list then keeps
                 // whatever item binding selected.
-                var toSelectContractId = listBoxContracts.Items.IndexOf(_currentContractSelectedId);
-                Console.WriteLine("index: " + toSelectContractId);
-                if (toSelectContractId != -1)
+                var contractIndex = listBoxContracts.Items.IndexOf(_currentContractSelectedId);
+                Console.WriteLine("index: " + contractIndex);
+                if (contractIndex != -1)
                 {
-                    listBoxContracts.SelectedIndex = toSelectContractId;
+                    listBoxContracts.SelectedIndex = contractIndex;
                 }
             }
 
@@ -265,10 +265,10 @@ namespace ELTEMEX
                 // This restores the contractor remembered by
                 // listBoxContractors_SelectedIndexChanged after the list is rebound. An id no
                 // longer in the list leaves the current selection as it is.
-                var toSelectContractorId = listBoxContractors.Items.IndexOf(_currentContractorSelectedId);
-                if (toSelectContractorId != -1)
+                var contractorIndex = listBoxContractors.Items.IndexOf(_currentContractorSelectedId);
+                if (contractorIndex != -1)
                 {
-                    listBoxContractors.SelectedIndex = toSelectContractorId;
+                    listBoxContractors.SelectedIndex = contractorIndex;
                 }
             }
 
@@ -322,10 +322,10 @@ namespace ELTEMEX
             //select current selecteted
             if (_currentSubcontractorSelectedId != "")
             {
-                var toSelectSubcontractorId = listBoxSubcontractors.Items.IndexOf(_currentSubcontractorSelectedId);
-                if (toSelectSubcontractorId != -1)
+                var subcontractorIndex = listBoxSubcontractors.Items.IndexOf(_currentSubcontractorSelectedId);
+                if (subcontractorIndex != -1)
                 {
-                    listBoxSubcontractors.SelectedIndex = toSelectSubcontractorId;
+                    listBoxSubcontractors.SelectedIndex = subcontractorIndex;
                 }
             }
 

@@ -18,22 +18,22 @@ namespace ELTEMEX
         /// </summary>
         public static List<Error> Sync(IMongoDatabase database, Loader loader = null)
         {
-            List<Error> output = new List<Error>();
+            List<Error> errors = new List<Error>();
             try
             {
-                List<int> id = DataProvider.GetAllContractIds(database);
+                List<int> contractIds = DataProvider.GetAllContractIds(database);
 
-                int count = 10;
-                // Ids are fetched in batches of `count`. For example, 25 ids give Ceiling(2.5) = 3
-                // batches, and the last holds 5 ids.
-                int total = (int)Math.Ceiling((double)id.Count / (double)count);
+                int batchSize = 10;
+                // Ids are fetched in batches of `batchSize`. For example, 25 ids give Ceiling(2.5) =
+                // 3 batches, and the last holds 5 ids.
+                int batchCount = (int)Math.Ceiling((double)contractIds.Count / batchSize);
                 int progress = 0;
 
-                Dictionary<string, Subcontractor> dictionary = new Dictionary<string, Subcontractor>();
+                Dictionary<string, Subcontractor> allSubcontractors = new Dictionary<string, Subcontractor>();
 
-                for (int time = 0; time < total; time++)
+                for (int batch = 0; batch < batchCount; batch++)
                 {
-                    List<Contract> contracts = DataProvider.GetContracts(database, id.Skip(time * count).Take(count).ToList());
+                    List<Contract> contracts = DataProvider.GetContracts(database, contractIds.Skip(batch * batchSize).Take(batchSize).ToList());
 
                     foreach (var contract in contracts)
                     {
@@ -49,28 +49,28 @@ namespace ELTEMEX
 
                         foreach (var subcontractor in subcontractors)
                         {
-                            Subcontractor data;
+                            Subcontractor record;
                             // Keying by VendorId merges all of a vendor's subcontracts across
                             // contracts and batches into one record.
-                            if (dictionary.ContainsKey(subcontractor.VendorId))
+                            if (allSubcontractors.ContainsKey(subcontractor.VendorId))
                             {
-                                data = dictionary[subcontractor.VendorId];
+                                record = allSubcontractors[subcontractor.VendorId];
                             }
                             else
                             {
-                                data = Subcontractor.getInstance();
-                                data.VendorId = subcontractor.VendorId;
-                                data.DbeType = subcontractor.DbeType;
+                                record = Subcontractor.getInstance();
+                                record.VendorId = subcontractor.VendorId;
+                                record.DbeType = subcontractor.DbeType;
                             }
 
                             // Once any contract lists a vendor as non-DBE, that vendor stays
                             // non-DBE, even if the first contract seen marked it as DBE.
                             if (!subcontractor.DbeType)
-                                data.DbeType = false;
+                                record.DbeType = false;
 
-                            data.AllContractType.Add(contract.ContractType);
+                            record.AllContractType.Add(contract.ContractType);
 
-                            data.Contracts.Add(new SubcontractorContract
+                            record.Contracts.Add(new SubcontractorContract
                             {
                                 ContractId = contract.ContractId,
                                 VendorId = contract.VendorId,
@@ -90,9 +90,9 @@ namespace ELTEMEX
                             // A new record is registered only after it has been filled. An
                             // existing record is already in the dictionary and was changed in
                             // place.
-                            if (!dictionary.ContainsKey(subcontractor.VendorId))
+                            if (!allSubcontractors.ContainsKey(subcontractor.VendorId))
                             {
-                                dictionary.Add(subcontractor.VendorId, data);
+                                allSubcontractors.Add(subcontractor.VendorId, record);
                             }
                         }
                     }
@@ -100,12 +100,12 @@ namespace ELTEMEX
                     if (loader != null)
                     {
                         // The share of batches done, as the percentage the progress screen shows.
-                        progress = (time + 1) * 100 / total;
+                        progress = (batch + 1) * 100 / batchCount;
                         loader.ReportProgress(progress);
                     }
                 }
 
-                dictionary.Values.ToList().ForEach(c =>
+                allSubcontractors.Values.ToList().ForEach(c =>
                 {
                     // A contract type is added once per contract, so a vendor with several
                     // contracts of the same type gets repeats; they are collapsed here before
@@ -117,26 +117,26 @@ namespace ELTEMEX
                 // rather than adding to it.
                 if (!DataProvider.DropSubcontractor(database))
                 {
-                    output.Add(new Error { Timestamp = DateTime.Now, Type = ErrorType.Database, Path = "", Message = "Error when deleting subcontractors from the database." });
-                    return output;
+                    errors.Add(new Error { Timestamp = DateTime.Now, Type = ErrorType.Database, Path = "", Message = "Error when deleting subcontractors from the database." });
+                    return errors;
                 }
 
 
-                if (!DataProvider.InsertSubcontractors(database, dictionary.Values.ToList()))
+                if (!DataProvider.InsertSubcontractors(database, allSubcontractors.Values.ToList()))
                 {
-                    output.Add(new Error { Timestamp = DateTime.Now, Type = ErrorType.Database, Path = "", Message = "Error when inserting subcontractors into the database." });
-                    return output;
+                    errors.Add(new Error { Timestamp = DateTime.Now, Type = ErrorType.Database, Path = "", Message = "Error when inserting subcontractors into the database." });
+                    return errors;
                 }
 
-                return output;
+                return errors;
             }
             catch (Exception e)
             {
                 Console.WriteLine(e);
                 // Any exception thrown during reading, merging or saving ends the sync and becomes
                 // a single error entry.
-                output.Add(new Error { Timestamp = DateTime.Now, Type = ErrorType.Exception, Path = "", Message = e.Message });
-                return output;
+                errors.Add(new Error { Timestamp = DateTime.Now, Type = ErrorType.Exception, Path = "", Message = e.Message });
+                return errors;
             }
         }
     }

@@ -422,17 +422,17 @@ namespace ELTEMEX.Code.Data {
         public Dictionary<DateTime, double> GetMonthlyDbeItemPayments() {
             Dictionary<DateTime, double> monthlyPayment = new Dictionary<DateTime, double>();
             Dictionary<int, double> ratio = this.GetDbeItemPaymentPercentage();
-            DateTime MondayDate;
+            DateTime monthStart;
 
             foreach (ItemPayment paymentPeriod in this.ItemPayments) {
                 foreach (ItemPaymentDetail detail in paymentPeriod.Payments) {
                     if (!ratio.ContainsKey(detail.ItemNumber)) continue;
 
-                    MondayDate = new DateTime(paymentPeriod.PeriodEndDate.Year, paymentPeriod.PeriodEndDate.Month, 1);
-                    if (monthlyPayment.ContainsKey(MondayDate))
-                        monthlyPayment[MondayDate] += detail.CurrentPaidAmount * ratio[detail.ItemNumber];
+                    monthStart = new DateTime(paymentPeriod.PeriodEndDate.Year, paymentPeriod.PeriodEndDate.Month, 1);
+                    if (monthlyPayment.ContainsKey(monthStart))
+                        monthlyPayment[monthStart] += detail.CurrentPaidAmount * ratio[detail.ItemNumber];
                     else
-                        monthlyPayment.Add(MondayDate, detail.CurrentPaidAmount * ratio[detail.ItemNumber]);
+                        monthlyPayment.Add(monthStart, detail.CurrentPaidAmount * ratio[detail.ItemNumber]);
                 }
             }
 
@@ -447,7 +447,7 @@ namespace ELTEMEX.Code.Data {
             // Spreads the whole target evenly over calendar days, weekends included, and totals it
             // per month. The keys are the first day of each month.
             Dictionary<DateTime, double> monthlyAmount = new Dictionary<DateTime, double>();
-            DateTime MondayDate, startDate, endDate;
+            DateTime monthStart, startDate, endDate;
 
             // project's target DBE spend
             double projectTarget = this.DbeCommitment * this.TotalBidAmount / 100;
@@ -487,9 +487,9 @@ namespace ELTEMEX.Code.Data {
                 // For example, a target of 100,000 over 15 Jan to 13 Feb is 30 days, about
                 // 3,333.33 a day. That puts 17 days, about 56,667, in January and 13 days, about
                 // 43,333, in February.
-                MondayDate = new DateTime(date.Year, date.Month, 1);
-                if (monthlyAmount.ContainsKey(MondayDate)) monthlyAmount[MondayDate] += dailyTarget;
-                else monthlyAmount.Add(MondayDate, dailyTarget);
+                monthStart = new DateTime(date.Year, date.Month, 1);
+                if (monthlyAmount.ContainsKey(monthStart)) monthlyAmount[monthStart] += dailyTarget;
+                else monthlyAmount.Add(monthStart, dailyTarget);
             }
 
             return monthlyAmount;

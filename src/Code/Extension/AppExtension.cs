@@ -21,9 +21,9 @@ namespace ELTEMEX.Code.Extension {
         /// always land in 2000-2099, and fewer than three dash parts throws.
         /// </summary>
         public static DateTime ParseAwardDate(this string str) {
-            string[] temp = str.Split('-');
-            string result = CultureInfo.CurrentCulture.TextInfo.ToTitleCase(temp[1].ToLower());
-            return DateTime.ParseExact(temp[0] + "-" + result + "-20" + temp[2], "dd-MMM-yyyy", CultureInfo.InvariantCulture);
+            string[] parts = str.Split('-');
+            string month = CultureInfo.CurrentCulture.TextInfo.ToTitleCase(parts[1].ToLower());
+            return DateTime.ParseExact(parts[0] + "-" + month + "-20" + parts[2], "dd-MMM-yyyy", CultureInfo.InvariantCulture);
         }
 
         public static DateTime ParseStartDate(this string str) {
